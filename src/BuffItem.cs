@@ -1,0 +1,117 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BuffItem : MonoBehaviour
+{
+	string timeStr = string.Empty;
+	Text timeTxt;
+	Image bar;
+	Image icon;
+	int totalTime;
+	[HideInInspector] public EventBuffInfo info;
+
+	int h;
+	int s;
+
+
+	void Awake()
+	{
+		timeTxt = transform.Find("timeTxt").GetComponent<Text>();
+		timeTxt.text = "00:00";
+		bar = transform.Find("bar").GetComponent<Image>();
+		icon = transform.Find("timeIcon").GetComponent<Image>();
+	}
+
+	public void init(EventBuffInfo info)
+	{
+		this.info = info;
+		totalTime = info.totalTime;
+		string path = "emoji";
+		switch (info.type)
+		{
+			case gameEventType.mysteriousGift :
+				path = "bouns_03";
+				break;
+			case gameEventType.productivityAccelerate:
+				path = "bouns_02";
+				break;
+			case gameEventType.virusAccelerate:
+				path = "bouns_01";
+				break;
+			case gameEventType.ads:
+				path = "pic00";
+				break;
+			default:
+				break;
+		}
+		loadIcon(path);
+		// The fill is the fraction of time remaining. totalTime must be non-zero.
+		bar.fillAmount = info.times * 1f / totalTime;
+		updateTime();
+		StartCoroutine(downTime());
+	}
+
+	public void updateUI()
+	{
+		totalTime = info.totalTime;
+		if (info.isVip)
+		{
+			bar.fillAmount = 1;
+			timeTxt.text = "VIP x2";
+			// A VIP buff shows as permanent: the bar is full and the countdown stops.
+			StopAllCoroutines();
+		}
+	}
+
+	IEnumerator downTime()
+	{
+		while (true)
+		{
+			yield return new WaitForSeconds(1);
+			info.times--;
+			updateTime();
+			bar.fillAmount = info.times * 1f / totalTime;
+			// Removal is left to eventUI. The loop keeps going unless that call stops or destroys
+			// this item.
+			if (info.times <= 0)
+			{
+				removeEvent();
+			}
+		}
+	}
+
+	void updateTime()
+	{
+		// h holds minutes here, so 125 seconds reads "02:05".
+		h = info.times / 60;
+		s = info.times % 60;
+		if (h < 10 && s < 10)
+		{
+			timeTxt.text = "0" + h + ":0" + s;
+		}
+		else if (h < 10)
+		{
+			timeTxt.text = "0" + h + ":" + s;
+		}
+		else if (s < 10)
+		{
+			timeTxt.text = "" + h + ":0" + s;
+		}
+		else
+		{
+			timeTxt.text = "" + h + ":" + s;
+		}
+	}
+
+	void removeEvent()
+	{
+		GameUIMgr.getInst().eventUI.removeBuffItem(this);
+	}
+
+	void loadIcon(string path)
+	{
+		icon.sprite = Resources.Load("Icon/" + path, typeof(Sprite)) as Sprite;
+	}
+}
