@@ -1112,7 +1112,7 @@ public class GameMgr : MonoBehaviour {
 		return tmpStr + unitLst[bigUnitIndex + tmp];
 	}
 
-	public string getUnitMorePointString(BigInteger bigNum, int pointNum) {
+	public string getUnitMorePointString(BigInteger bigNum, int pointNum = 3) {
 		int tmp = 0;
 		while(bigNum > 1000000000000) {
 			bigNum /= 1000000;
@@ -1349,4 +1349,7 @@ public class GameMgr : MonoBehaviour {
 		CDforDiamond = (ts1.Days * 24 + ts1.Hours) + ":" + ts1.Minutes + ":" + ts1.Seconds;
 		GameMgr.getInst().mLogicScheduler.Schedule(LoopShopDiamondAdsItem, 1, "LoopShopDiamondAdsItem");
 	}
+
+	// Guide steps in the order guideIndex reaches them: 1 belt, 2 line level button, 3 player level button, 4 unlock line 2, 5 event button, 6 panel upgrade button, 7 panel close.
+	public enum GUIDE_STEP { twoLayer = 1, machineBuy = 2, paotaiUpgrade = 3, factoryUpgradeBenten = 4, clickBubffBtn = 5, createBuff = 6, factoryUpgradePaotai = 7 }
 }

@@ -23,7 +23,7 @@ public class MyPool : MonoBehaviour
 		instance = this;
 	}
 
-	public void createPoolPrefab(string pbName, int id, bool outItem)
+	public void createPoolPrefab(string pbName, int id, bool outItem = false)
 	{
 		// Repeated names are ignored; the first prefab stays.
 		if (!poolPrefabs.ContainsKey(pbName))

@@ -1,0 +1,6 @@
+// What a line upgrade refreshes: sell price, belt speed or productivity.
+public enum BeltUpType {
+	earn,
+	beltSpeed,
+	productivity
+}

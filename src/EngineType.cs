@@ -1,0 +1,6 @@
+// The three line machines, chosen by (line id - 1) % 3.
+public enum EngineType {
+	oneGear,
+	oneAtuom,
+	twoBlock
+}

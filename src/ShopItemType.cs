@@ -1,0 +1,6 @@
+// Shop tabs a ShopItem belongs to.
+public enum ShopItemType {
+	Bonus,
+	Diamond,
+	Boost
+}

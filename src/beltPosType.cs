@@ -1,0 +1,6 @@
+// Which stretch of the belt an item is on.
+public enum beltPosType {
+	beltOne,
+	beltTwo,
+	beltThree
+}

@@ -1,0 +1,31 @@
+// Stand-in for Unity UI (UnityEngine.UI.Toggle): isOn, raising onValueChanged when it changes.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Toggle : Selectable
+	{
+		[Serializable]
+		public class ToggleEvent : UnityEvent<bool>
+		{
+		}
+
+		public ToggleEvent onValueChanged = new ToggleEvent();
+
+		[SerializeField]
+		bool m_IsOn;
+
+		public bool isOn
+		{
+			get { return m_IsOn; }
+			set
+			{
+				if (m_IsOn == value)
+					return;
+				m_IsOn = value;
+				onValueChanged.Invoke(m_IsOn);
+			}
+		}
+	}
+}
