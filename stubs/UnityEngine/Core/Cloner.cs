@@ -161,6 +161,14 @@ namespace UnityEngine
 				}
 				return result;
 			}
+			if (value is Array grid && grid.Rank > 1)
+			{
+				Type element = type.GetElementType();
+				if (element.IsValueType || element == typeof(string))
+					return grid.Clone();
+				ok = false;
+				return null;
+			}
 			if (value is Array array)
 			{
 				Array copy = Array.CreateInstance(type.GetElementType(), array.Length);

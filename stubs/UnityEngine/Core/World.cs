@@ -488,8 +488,7 @@ namespace UnityEngine
 		{
 			if (obj.m_Destroyed)
 				return;
-			GameObject go = obj as GameObject;
-			if (go != null)
+			if (obj is GameObject go)
 			{
 				DisableTree(go);
 				DestroyTree(go);
@@ -497,8 +496,7 @@ namespace UnityEngine
 					go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
 				return;
 			}
-			Component c = obj as Component;
-			if (c != null)
+			if (obj is Component c)
 			{
 				if (c is Transform)
 					return;
