@@ -1350,6 +1350,6 @@ public class GameMgr : MonoBehaviour {
 		GameMgr.getInst().mLogicScheduler.Schedule(LoopShopDiamondAdsItem, 1, "LoopShopDiamondAdsItem");
 	}
 
-	// Guide steps in the order guideIndex reaches them: 1 belt, 2 line level button, 3 player level button, 4 unlock line 2, 5 event button, 6 panel upgrade button, 7 panel close.
+	// Guide steps (Guide.createGuide): 1 belt, 2 line level button, 3 player level button, 4 unlock line 2, 5 event button, 6 panel upgrade button, 7 panel close; guideIndex runs 1, 2, 6, 7, 3, 4, 5.
 	public enum GUIDE_STEP { twoLayer = 1, machineBuy = 2, paotaiUpgrade = 3, factoryUpgradeBenten = 4, clickBubffBtn = 5, createBuff = 6, factoryUpgradePaotai = 7 }
 }
