@@ -46,21 +46,6 @@ public class SceneBuilder
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>Fills an inspector array with new children carrying its element type.</summary>
-	static void Fill(Component owner, string field, int count)
-	{
-		FieldInfo f = owner.GetType().GetField(field);
-		Type t = f.FieldType.GetElementType();
-		Array arr = Array.CreateInstance(t, count);
-		for (int i = 0; i < count; i++)
-		{
-			GameObject go = new GameObject(field + i);
-			go.transform.SetParent(owner.transform, false);
-			arr.SetValue(t == typeof(RectTransform) ? go.transform : go.GetComponent(t), i);
-		}
-		f.SetValue(owner, arr);
-	}
-
 	static Sprite[] Sprites(string path, int count)
 	{
 		Sprite[] sprites = new Sprite[count];
@@ -89,6 +74,9 @@ public class SceneBuilder
 		s.mainCamera.tag = "MainCamera";
 		s.mainCamera.orthographic = true;
 		s.mainCamera.orthographicSize = 6.4f;
+		// The super accelerate effects sit on the camera, switched off until EventUI turns them on.
+		s.mainCamera.gameObject.AddComponent<BloomEffect>().enabled = false;
+		s.mainCamera.gameObject.AddComponent<RadialBlurEffect2>().enabled = false;
 		s.mainCamera.gameObject.SetActive(true);
 		Camera uiCamera = Make<Camera>("UICamera");
 		uiCamera.orthographic = true;
@@ -120,13 +108,21 @@ public class SceneBuilder
 		ui.uiShopPanel = Make<UIShopPanel>("uiShopPanel", ui.transform);
 		ui.uiAwardTipPanel = Make<UIAwartTipPanel>("uiAwardTipPanel", ui.transform);
 		ui.noEnoughTup = Make<NoEnoughTip>("noEnoughTup", ui.transform);
+		// These stay active in the scene and are parked off screen until the code shows them.
+		ui.uiShopPanel.transform.localPosition = Vector2.one * 5000;
+		ui.uiShopPanel.gameObject.SetActive(true);
+		ui.uiAwardTipPanel.transform.localPosition = Vector2.one * 5000;
+		ui.uiAwardTipPanel.gameObject.SetActive(true);
+		ui.noEnoughTup.transform.localPosition = Vector2.up * -5000;
+		ui.noEnoughTup.gameObject.SetActive(true);
+		ui.uiTipPanel.transform.localPosition = Vector2.one * 5000;
+		ui.uiTipPanel.gameObject.SetActive(true);
 		foreach (string anim in new string[] { "DiamondAnimation", "MoneyAnimation", "profitAnimation" })
 		{
-			GatherAnimationController g = Make<GatherAnimationController>(anim, ui.transform);
-			Fill(g, "coinCopy", 5);
-			Fill(g, "coinCopyObj", 12);
+			// Its coins carry the clips whose events fly them (prefab data).
+			GatherAnimationController g = GameObject.Instantiate(Resources.Load<GatherAnimationController>("Prefabs/UI/GatherAnimation"), ui.transform);
+			g.name = anim;
 			typeof(GameUIMgr).GetField(anim).SetValue(ui, g);
-			g.gameObject.SetActive(true);
 		}
 		ui.gameObject.SetActive(true);
 

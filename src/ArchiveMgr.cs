@@ -352,9 +352,9 @@ public class ArchiveMgr : MonoBehaviour
             }
 
             ShopBonusWeight m_BonusWeight;
-            m_BonusWeight = new ShopBonusWeight();
             for (int i = 0; i < BonusWeightJSONData.Count; i++)
             {
+                m_BonusWeight = new ShopBonusWeight();
                 data = BonusWeightJSONData[i] as JsonObject;
                 m_BonusWeight.Type = data.GetString("Type");
                 m_BonusWeight.Weight1 = data.GetInt("Weight1");
@@ -369,11 +369,12 @@ public class ArchiveMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Writes into the bonusInfo field rather than returning a new object. The callers add that
+    /// Puts a new object in the bonusInfo field rather than returning it. The callers add that
     /// field to the Config lists after each call.
     /// </summary>
     private void LoadShopInfo(JsonObject obj)
     {
+        bonusInfo = new ShopBonusAndBoostAndDiamondInfo();
         bonusInfo.CostType = obj.GetString("CostType");
         bonusInfo.Cost = obj.GetFloat("Cost");
         bonusInfo.AcquireType = obj.GetString("AcquireType");

@@ -353,6 +353,7 @@ public class EventUI : MonoBehaviour
             startEventTime(gapEventTime);
             return;
         }
+        curEventType = type;
         loadIcon(type);
 
         eventBtn.gameObject.SetActive(true);

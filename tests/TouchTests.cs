@@ -14,24 +14,14 @@ public class TouchTests
 	public void Scratch()
 	{
 		SceneBuilder s = TestWorld.Start();
-		StandIn.Run(1);
-		Transform cam = s.mainCamera.transform;
-		o.WriteLine("cam " + cam.position + " min " + s.scrollMove.dragMinY + " max " + s.scrollMove.dragMaxY);
+		StandIn.Step();
 		Engine e1 = BeltScroll.getInst().GetEngine(1);
-		o.WriteLine("e1 " + e1.transform.position + " out v " + e1.beltOut.velocity + " in v " + e1.beltIn.velocity);
-		Mouse(360, 640, true);
-		for (int i = 1; i <= 10; i++) { Mouse(360, 640 - 30 * i, true); o.WriteLine("drag cam " + cam.position.y); }
-		Mouse(360, 340, false);
-		for (int i = 0; i < 10; i++) { StandIn.Step(); o.WriteLine("inertia cam " + cam.position.y); }
-		Mouse(360, 340, true);
-		for (int i = 1; i <= 10; i++) { Mouse(360, 340 + 60 * i, true); o.WriteLine("drag up cam " + cam.position.y); }
-		Mouse(360, 940, false);
-		for (int i = 0; i < 20; i++) { StandIn.Step(); o.WriteLine("after cam " + cam.position.y); }
-		// swipe
+		for (int i = 0; i < 60; i++) { StandIn.Step(); if (i % 5 == 0) o.WriteLine(i + " items " + e1.beltIn.itemMachines.Count + " " + (e1.beltIn.itemMachines.Count > 0 ? e1.beltIn.itemMachines[0].transform.localPosition.ToString() : "")); }
 		Mouse(300, 440, true);
-		for (int i = 1; i <= 5; i++) { Mouse(300 + 10 * i, 440, true); o.WriteLine("swipe out v " + e1.beltOut.velocity + " in " + e1.beltIn.velocity); }
+		for (int i = 1; i <= 3; i++) { Mouse(300 + 10 * i * i, 440, true); o.WriteLine("swipe out v " + e1.beltOut.velocity + " in " + e1.beltIn.velocity + " items " + e1.beltIn.itemMachines.Count); }
 		Mouse(350, 440, false);
-		for (int i = 0; i < 45; i+=5) { StandIn.Run(0.25f); o.WriteLine("release out v " + e1.beltOut.velocity + " items " + e1.beltIn.itemMachines.Count); }
+		o.WriteLine("rel items " + e1.beltIn.itemMachines.Count);
+		for (int i = 0; i < 20; i++) { StandIn.Step(); o.WriteLine("release out v " + e1.beltOut.velocity + " items " + e1.beltIn.itemMachines.Count + " " + (e1.beltIn.itemMachines.Count > 0 ? e1.beltIn.itemMachines[0].transform.localPosition.ToString() : "")); }
 		o.WriteLine("errors " + StandIn.ErrorCount);
 	}
 }

@@ -49,6 +49,54 @@ namespace PathologicalGames
 			return Spawn(prefab.transform, pos, rot, null).GetComponent<T>();
 		}
 
+		// As PoolManager does for particles: the instance goes back to the pool once its particles are dead.
+		public ParticleSystem Spawn(ParticleSystem prefab, Vector3 pos, Quaternion rot)
+		{
+			ParticleSystem emitter = Spawn(prefab.transform, pos, rot, null).GetComponent<ParticleSystem>();
+			StartCoroutine(ListenForEmitDeath(emitter));
+			return emitter;
+		}
+
+		// As PoolManager does for audio: the source plays and goes back to the pool once it stops.
+		public AudioSource Spawn(AudioSource prefab)
+		{
+			return Spawn(prefab, Vector3.zero, Quaternion.identity);
+		}
+
+		public AudioSource Spawn(AudioSource prefab, Vector3 pos, Quaternion rot)
+		{
+			AudioSource source = Spawn(prefab.transform, pos, rot, null).GetComponent<AudioSource>();
+			source.Play();
+			StartCoroutine(ListenForAudioStop(source));
+			return source;
+		}
+
+		// An instance despawned (deactivated) meanwhile is left alone.
+		IEnumerator ListenForEmitDeath(ParticleSystem emitter)
+		{
+			yield return new WaitForSeconds(0.25f);
+			GameObject go = emitter.gameObject;
+			while (emitter.IsAlive(true) && go.activeInHierarchy)
+				yield return null;
+			if (go.activeInHierarchy)
+			{
+				Despawn(emitter.transform);
+				emitter.Clear();
+			}
+		}
+
+		IEnumerator ListenForAudioStop(AudioSource source)
+		{
+			yield return null;
+			GameObject go = source.gameObject;
+			while (source.isPlaying && go.activeInHierarchy)
+				yield return null;
+			if (go.activeInHierarchy)
+				Despawn(source.transform);
+			else
+				source.Stop();
+		}
+
 		// Takes a despawned instance of the prefab, or makes a new one; it ends up active, at pos/rot,
 		// under parent (or the pool's transform), and gets OnSpawned(this) on it and its children.
 		Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)

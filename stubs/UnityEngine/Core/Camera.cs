@@ -52,6 +52,11 @@ namespace UnityEngine
 			m_Buffers.RemoveAll(p => p.Key == evt && p.Value == buffer);
 		}
 
+		public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
+		{
+			return m_Buffers.FindAll(p => p.Key == evt).ConvertAll(p => p.Value).ToArray();
+		}
+
 		public void RemoveAllCommandBuffers()
 		{
 			m_Buffers.Clear();

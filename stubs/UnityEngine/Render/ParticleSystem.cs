@@ -29,6 +29,7 @@ namespace UnityEngine
 		float duration = 5f;
 		bool loop = true;
 		float startLifetime = 5f;
+		bool playOnAwake = true;
 
 		bool m_Started;
 		bool m_Stopped;
@@ -73,6 +74,23 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Cleared = true;
+		}
+
+		// Play on awake: the system starts afresh each time its object becomes active.
+		internal override void EngineEnable()
+		{
+			if (!playOnAwake)
+				return;
+			m_Started = true;
+			m_Stopped = false;
+			m_Cleared = false;
+			m_PlayTime = Time.time;
+		}
+
+		// Deactivating the object ends its particles.
+		internal override void EngineDisable()
+		{
+			m_Started = false;
 		}
 
 		public bool IsAlive(bool withChildren = true)
