@@ -102,6 +102,9 @@ public class SceneBuilder
 		// Windows start hidden in the scene; the code shows them.
 		ui.tipUI = Make<CommonTipUI>("tipUI", ui.transform);
 		ui.beltLevelUpUI = Make<BeltLevelUpUI>("beltLevelUpUI", ui.transform);
+		// The rebirth button's badge holds its three rebirth marks.
+		Pai rebirthPai = ui.beltLevelUpUI.transform.Find("bg/rebirthBG/rebirthButton/Pai").GetComponent<Pai>();
+		rebirthPai.pais = new Transform[] { rebirthPai.transform.Find("pai1"), rebirthPai.transform.Find("pai2"), rebirthPai.transform.Find("pai3") };
 		ui.uidashboard = Make<Dashboard>("uidashboard", ui.transform);
 		ui.uiTipPanel = Make<UITipPanel>("uiTipPanel", ui.transform);
 		ui.loadingAdsPanel = Make<LoadingADSPanel>("loadingAdsPanel", ui.transform);
@@ -117,6 +120,10 @@ public class SceneBuilder
 		ui.noEnoughTup.gameObject.SetActive(true);
 		ui.uiTipPanel.transform.localPosition = Vector2.one * 5000;
 		ui.uiTipPanel.gameObject.SetActive(true);
+		// The dashboard button starts hidden; EventUI shows it.
+		ui.eventUI = Make<EventUI>("eventUI", ui.transform);
+		ui.eventUI.dasgboardButton = Make<UnityEngine.UI.Button>("dasgboardButton", ui.eventUI.transform);
+		ui.eventUI.gameObject.SetActive(true);
 		foreach (string anim in new string[] { "DiamondAnimation", "MoneyAnimation", "profitAnimation" })
 		{
 			// Its coins carry the clips whose events fly them (prefab data).
@@ -138,6 +145,11 @@ public class SceneBuilder
 
 		s.pestBirth = Make<PestBirth>("PestBirth");
 		s.pestBirth.gameObject.SetActive(true);
+
+		// Unity's 2D physics steps after the scripts' FixedUpdate: the contacts of the lines' items.
+		Contacts contacts = Make<Contacts>("Physics2D");
+		contacts.roots = new Transform[] { s.beltScroll.transform };
+		contacts.gameObject.SetActive(true);
 		return s;
 	}
 }

@@ -199,11 +199,13 @@ public class ArchiveMgr : MonoBehaviour
             // clearSave forces a fresh archive even when a file exists.
             if (BS.hasFile(path) && !clearSave)
             {
-                // This is null if the file's root object is not exactly an Archive, and it is
-                // returned as is.
+                // This is null if the file's root object is not exactly an Archive; a new archive
+                // is then made below.
                 curArchive = BS.DeserializeObject(path);
-
-                return curArchive;
+                if (curArchive != null)
+                {
+                    return curArchive;
+                }
             }
 
             //文件不存在
@@ -445,7 +447,7 @@ public class ArchiveMgr : MonoBehaviour
 
             if (userDataObj.ContainsKey("CurrentProfit"))
             {
-                Config.CurrentProfit = userDataObj.GetInt("CurrentProfit");
+                Config.CurrentProfit = userDataObj.GetFloat("CurrentProfit");
             }
             else
             {

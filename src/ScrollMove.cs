@@ -90,7 +90,7 @@ public class ScrollMove : MonoBehaviour
             deltaX = (touchWorldPos.x - preTouchWorldPos.x) * dragXscale;
             // Example: a 0.5 unit swipe with dragXscale 5 gives 2.5, and a 1.2 unit swipe gives 6,
             // capped to 5.
-            deltaX = Mathf.Abs(deltaX) > maxAccelerateX ? maxAccelerateX : deltaX;
+            deltaX = deltaX > maxAccelerateX ? maxAccelerateX : deltaX;
             curDragOffsetY += deltaY;
             if (Mathf.Abs(curDragOffsetY) > dragOffsetY)
             {

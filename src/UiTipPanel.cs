@@ -132,6 +132,7 @@ public class UITipPanel : MonoBehaviour
                 return;
             }
             PlatformHelper.getInst().GABuffDiamondEvent(myType, 3);
+            Config.CurrentDiamond -= costCount;
             GameUIMgr.getInst().eventUI.BuffEventListener();
         }
         else if (myType == gameEventType.upgrade)

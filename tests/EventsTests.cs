@@ -1,91 +1,261 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class EventsTests
 {
-	readonly ITestOutputHelper o;
-	public EventsTests(ITestOutputHelper o) { this.o = o; }
-
-	static Button Btn(Component root, string path) { return root.transform.Find(path).GetComponent<Button>(); }
-
-	void Grant(SceneBuilder s, gameEventType t, string button = "ADSButton")
+	static Button Btn(Component root, string path)
 	{
-		s.beltScroll.curWaitEventType = t;
-		s.beltScroll.getSpecialItem().GetComponent<BeltItemEvent>().sell();
+		return root.transform.Find(path).GetComponent<Button>();
+	}
+
+	static BuffItem[] BuffItems(SceneBuilder s)
+	{
+		return s.gameUIMgr.eventUI.eventBuffTrLst.GetComponentsInChildren<BuffItem>();
+	}
+
+	static BigInteger Sale(SceneBuilder s)
+	{
+		BigInteger before = s.gameMgr.gold;
+		s.beltScroll.GetEngine(1).sellItem();
+		return s.gameMgr.gold - before;
+	}
+
+	// The waiting event rides line 1's belt; selling it starts the event bar, whose button opens the tip panel.
+	static void OpenEvent(SceneBuilder s, gameEventType type)
+	{
+		s.beltScroll.curWaitEventType = type;
+		Engine e1 = s.beltScroll.GetEngine(1);
+		BeltItemEvent item = (BeltItemEvent)e1.createSpecialItemBeltIn(Vector2.zero);
+		Assert.Contains(item, e1.beltIn.itemMachines);
+		item.sell();
 		StandIn.Step();
-		Btn(s.gameUIMgr.eventUI, "eventBtn").onClick.Invoke();
+		Button eventBtn = Btn(s.gameUIMgr.eventUI, "eventBtn");
+		Assert.True(eventBtn.gameObject.activeSelf);
+		Assert.Equal("bouns_0" + (int)type, eventBtn.transform.Find("buffIcon").GetComponent<Image>().sprite.name);
+		eventBtn.onClick.Invoke();
 		StandIn.Step();
-		Btn(s.gameUIMgr.uiTipPanel, "PanelInfo/ADSAndDiamondButton/" + button).onClick.Invoke();
+	}
+
+	static void TipButton(SceneBuilder s, string name)
+	{
+		Btn(s.gameUIMgr.uiTipPanel, "PanelInfo/ADSAndDiamondButton/" + name).onClick.Invoke();
 		StandIn.Step();
 	}
 
 	[Fact]
-	public void ExploreVirus()
+	public void VirusAccelerateFromTheTipPanelSpeedsTheLinesAndItsEndRestoresThem()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		Engine e1 = s.beltScroll.GetEngine(1);
+		Renderer belt = e1.beltIn.transform.Find("belt").GetComponent<Renderer>();
+		float inSpeed = e1.beltIn.velocity, outSpeed = e1.beltOut.velocity;
+
+		OpenEvent(s, gameEventType.virusAccelerate);
+		Assert.Equal(Vector3.zero, s.gameUIMgr.uiTipPanel.transform.localPosition);
+		TipButton(s, "ADSButton");
+		Assert.Equal(-8f, e1.beltIn.velocity);
+		Assert.Equal(-8f, e1.beltOut.velocity);
+		Assert.StartsWith("belt_accelerate", belt.material.name);
+		BuffItem item = Assert.Single(BuffItems(s));
+		Assert.Equal("01:00", item.transform.Find("timeTxt").GetComponent<Text>().text);
+
+		item.info.times = 2;
+		StandIn.Run(2.5f);
+		Assert.Equal(inSpeed, e1.beltIn.velocity);
+		Assert.Equal(outSpeed, e1.beltOut.velocity);
+		Assert.DoesNotContain("accelerate", belt.material.name);
+		Assert.Empty(s.gameMgr.buffLst);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void SuperAccelerateTriplesTheSellPriceAndRestoresIt()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		Engine e1 = s.beltScroll.GetEngine(1);
+		BigInteger plain = Sale(s);
+		int perMinute = e1.beltIn.materialMachine.createCountMinute;
+
+		OpenEvent(s, gameEventType.superAccelerate);
+		TipButton(s, "ADSButton");
+		Assert.Equal(plain * 3, Sale(s));
+		Assert.Equal(650, e1.beltIn.materialMachine.createCountMinute);
+		Assert.Equal(-8f, e1.beltIn.velocity);
+		Assert.True(s.mainCamera.GetComponent<BloomEffect>().enabled);
+		Assert.True(s.mainCamera.GetComponent<RadialBlurEffect2>().enabled);
+
+		StandIn.Run(40);
+		Assert.Equal(plain, Sale(s));
+		Assert.Equal(perMinute, e1.beltIn.materialMachine.createCountMinute);
+		Assert.False(s.mainCamera.GetComponent<BloomEffect>().enabled);
+		Assert.False(s.mainCamera.GetComponent<RadialBlurEffect2>().enabled);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void DashboardByDiamondsSetsTheMultipleUntilItsCountdownEnds()
 	{
 		SceneBuilder s = TestWorld.Start();
 		StandIn.Run(2);
 		EventUI ev = s.gameUIMgr.eventUI;
-		Engine e1 = s.beltScroll.GetEngine(1);
-		Belt belt = e1.beltIn.transform.Find("belt").GetComponent<Belt>();
-		o.WriteLine("mat " + belt.GetComponent<Renderer>().material + " " + belt.accelerateMaterial);
-		Grant(s, gameEventType.virusAccelerate);
-		o.WriteLine("errs " + StandIn.ErrorCount + " vel in " + e1.beltIn.velocity + " out " + e1.beltOut.velocity + " mat " + belt.GetComponent<Renderer>().material.name);
-		BuffItem bi = ev.eventBuffTrLst.GetComponentInChildren<BuffItem>();
-		o.WriteLine("bi " + bi.info.times + " txt " + bi.transform.Find("timeTxt").GetComponent<Text>().text);
-		bi.info.times = 2;
-		StandIn.Run(3);
-		o.WriteLine("errs " + StandIn.ErrorCount + " vel in " + e1.beltIn.velocity + " out " + e1.beltOut.velocity + " mat " + belt.GetComponent<Renderer>().material.name + " buffs " + s.gameMgr.buffLst.Count + " items " + ev.eventBuffTrLst.GetComponentsInChildren<BuffItem>().Length);
-	}
+		Assert.False(ev.dasgboardButton.gameObject.activeSelf); // in the guide with one line
+		Config.isInGuide = false;
+		StandIn.Run(1.1f);
+		Assert.True(ev.dasgboardButton.gameObject.activeSelf);
+		BigInteger plain = Sale(s);
 
-	[Fact]
-	public void ExploreSuper()
-	{
-		SceneBuilder s = TestWorld.Start();
-		StandIn.Run(2);
-		Engine e1 = s.beltScroll.GetEngine(1);
-		e1.sellItem(); BigInteger g0 = s.gameMgr.gold;
-		o.WriteLine("gold after sale " + g0 + " sellScale " + e1.sellScale + " cm " + e1.beltIn.materialMachine.createCountMinute);
-		Grant(s, gameEventType.superAccelerate);
-		var bloom = s.mainCamera.GetComponent<BloomEffect>();
-		o.WriteLine("errs " + StandIn.ErrorCount + " sellScale " + e1.sellScale + " cm " + e1.beltIn.materialMachine.createCountMinute + " bloom " + bloom.enabled + " vel " + e1.beltIn.velocity);
-		e1.sellItem();
-		o.WriteLine("gold " + s.gameMgr.gold);
-		StandIn.Run(41);
-		o.WriteLine("errs " + StandIn.ErrorCount + " sellScale " + e1.sellScale + " cm " + e1.beltIn.materialMachine.createCountMinute + " bloom " + bloom.enabled + " vel " + e1.beltIn.velocity);
-	}
-
-	[Fact]
-	public void ExploreDashboard()
-	{
-		SceneBuilder s = TestWorld.Start();
-		StandIn.Run(2);
-		EventUI ev = s.gameUIMgr.eventUI;
-		o.WriteLine("dashbtn " + ev.dasgboardButton.gameObject.activeSelf + " inguide " + Config.isInGuide);
 		ev.dasgboardButton.onClick.Invoke();
-		StandIn.Step();
 		Dashboard d = s.gameUIMgr.uidashboard;
-		o.WriteLine("dash active " + d.gameObject.activeInHierarchy + " errs " + StandIn.ErrorCount);
-		Config.CurrentDiamond = 3;
+		Assert.True(d.gameObject.activeSelf);
+		Config.CurrentDiamond = 4;
 		Btn(d, "Panel/DiamondButton").onClick.Invoke();
-		o.WriteLine("few: mult " + Config.dashboardInfo.multiple + " dur " + Config.dashboardInfo.duration + " dia " + Config.CurrentDiamond + " noEnough " + s.gameUIMgr.noEnoughTup.transform.localPosition);
-		Config.CurrentDiamond = 12;
+		Assert.Equal(4, Config.CurrentDiamond);
+		Assert.Equal(0f, Config.dashboardInfo.multiple);
+		Assert.Equal(0, Config.dashboardInfo.duration);
+		Assert.Equal(plain, Sale(s));
+
+		Config.CurrentDiamond = 9;
 		Btn(d, "Panel/DiamondButton").onClick.Invoke();
-		StandIn.Run(1.2f);
-		o.WriteLine("mult " + Config.dashboardInfo.multiple + " dur " + Config.dashboardInfo.duration + " lvl " + Config.dashboardInfo.mlevel + " dia " + Config.CurrentDiamond + " time " + s.gameUIMgr.dashboardTimeString + " content " + d.transform.Find("Panel/ContentText").GetComponent<Text>().text + " needle " + d.transform.Find("Panel/NeedleParent").localEulerAngles + " timeText " + d.transform.Find("Panel/TimeText").GetComponent<Text>().text);
-		Engine e1 = s.beltScroll.GetEngine(1);
-		BigInteger g0 = s.gameMgr.gold; e1.sellItem(); o.WriteLine("sale " + (s.gameMgr.gold - g0) + " price " + e1.sellPrice);
-		Btn(d, "Panel/Button").onClick.Invoke();
-		StandIn.Run(1);
-		o.WriteLine("ads: mult " + Config.dashboardInfo.multiple + " dur " + Config.dashboardInfo.duration + " lvl " + Config.dashboardInfo.mlevel + " time " + s.gameUIMgr.dashboardTimeString + " errs " + StandIn.ErrorCount);
-		o.WriteLine("evui win2 " + ev.transform.Find("Dashboard/Window2").gameObject.activeSelf + " txt " + ev.transform.Find("Dashboard/Window2/Text").GetComponent<Text>().text + " " + ev.transform.Find("Dashboard/Window2/status0/Text").GetComponent<Text>().text);
+		StandIn.Step();
+		Assert.Equal(4, Config.CurrentDiamond);
+		Assert.Equal(2f, Config.dashboardInfo.multiple);
+		Assert.Equal(1, Config.dashboardInfo.mlevel);
+		Assert.Equal("0:9:59", d.transform.Find("Panel/TimeText").GetComponent<Text>().text);
+		Assert.EndsWith("x2", d.transform.Find("Panel/ContentText").GetComponent<Text>().text);
+		Assert.Equal(plain * 2, Sale(s));
+		Assert.EndsWith("x2", ev.transform.Find("Dashboard/Window2/Text").GetComponent<Text>().text);
+
 		Btn(d, "Panel/CloseButton").onClick.Invoke();
-		StandIn.Run(1);
-		o.WriteLine("closed " + d.gameObject.activeSelf + " errs " + StandIn.ErrorCount);
+		Assert.False(d.gameObject.activeSelf);
 		Config.dashboardInfo.duration = 2;
-		StandIn.Run(3);
-		o.WriteLine("end mult " + Config.dashboardInfo.multiple + " dur " + Config.dashboardInfo.duration + " win1 " + ev.transform.Find("Dashboard/Window1").gameObject.activeSelf);
+		StandIn.Run(2.5f);
+		Assert.Equal(0f, Config.dashboardInfo.multiple);
+		Assert.Equal(plain, Sale(s));
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void BuffItemReachingZeroRemovesItsBuff_AndTheDiamondButtonCostsFive()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		Engine e1 = s.beltScroll.GetEngine(1);
+		int perMinute = e1.beltIn.materialMachine.createCountMinute;
+
+		Config.CurrentDiamond = 4;
+		OpenEvent(s, gameEventType.productivityAccelerate);
+		TipButton(s, "DiamondButton");
+		Assert.Empty(s.gameMgr.buffLst);
+		Assert.Equal(4, Config.CurrentDiamond);
+
+		Config.CurrentDiamond = 7;
+		TipButton(s, "DiamondButton");
+		Assert.Equal(2, Config.CurrentDiamond);
+		Assert.Equal(620, e1.beltIn.materialMachine.createCountMinute);
+		BuffItem item = Assert.Single(BuffItems(s));
+		Assert.Equal(30, item.info.times);
+
+		item.info.times = 1;
+		StandIn.Run(1.5f);
+		Assert.Empty(BuffItems(s));
+		Assert.Empty(s.gameMgr.buffLst);
+		Assert.Equal(perMinute, e1.beltIn.materialMachine.createCountMinute);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void EventButtonAppearsAfterItsWaitThenHidesAndWaitsAgain()
+	{
+		SceneBuilder s = TestWorld.Start();
+		s.gameMgr.level = 5;
+		s.gameMgr.guideIndex = 5;
+		StandIn.Quit();
+		s = TestWorld.Start(newSave: false);
+		Button eventBtn = Btn(s.gameUIMgr.eventUI, "eventBtn");
+		StandIn.Run(29);
+		Assert.False(eventBtn.gameObject.activeSelf);
+		StandIn.Run(2);
+		Assert.True(eventBtn.gameObject.activeSelf);
+		Assert.StartsWith("bouns_0", eventBtn.transform.Find("buffIcon").GetComponent<Image>().sprite.name);
+		Assert.InRange(eventBtn.transform.Find("eventBar").GetComponent<Image>().fillAmount, 0.01f, 0.99f);
+		StandIn.Run(10);
+		Assert.False(eventBtn.gameObject.activeSelf);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void StatueOpensItsTipWhoseCollectPays250SecondsOfOfflineGold()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		BigInteger before = s.gameMgr.gold;
+		OpenEvent(s, gameEventType.mysteriousStatue);
+		CommonTipUI tip = s.gameUIMgr.tipUI;
+		Assert.True(tip.havaTip);
+		Assert.Equal(1, s.gameMgr.mysteriousStatueNum);
+		Btn(tip, "tip/sureButton").onClick.Invoke();
+		StandIn.Run(0.5f);
+		Assert.Equal(s.gameMgr.getOffLineGold(250), s.gameMgr.gold - before);
+		Assert.False(tip.gameObject.activeSelf);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void AdsBuffDoublesSalesAndExtends_AndASubscriberKeepsItAsVip()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		BigInteger plain = Sale(s);
+		EventBtnAds adsBtn = s.gameUIMgr.eventUI.eventBtnAds;
+		adsBtn.GetComponent<Button>().onClick.Invoke();
+		EventBuffInfo info = s.gameMgr.getEventBuffByType(gameEventType.ads);
+		Assert.Equal(300, info.times);
+		Assert.False(adsBtn.gameObject.activeSelf);
+		Assert.Equal(plain * 2, Sale(s));
+
+		adsBtn.gameObject.SetActive(true);
+		adsBtn.updateUI(5);
+		adsBtn.GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(600, info.times);
+		Assert.Single(BuffItems(s));
+
+		UnityEngine.Purchasing.StoreStandIn.PayNext = true;
+		s.platformHelper.purchaser.DoIapPurchase(0, state => { });
+		StandIn.Run(1.5f);
+		Assert.True(s.gameMgr.subscriptionState);
+		Assert.True(info.isVip);
+		Assert.Equal("VIP x2", Assert.Single(BuffItems(s)).transform.Find("timeTxt").GetComponent<Text>().text);
+		Assert.Equal(plain * 2, Sale(s));
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void SavedBuffsComeBackOnTheNextStart()
+	{
+		SceneBuilder s = TestWorld.Start();
+		StandIn.Run(2);
+		OpenEvent(s, gameEventType.mysteriousGift);
+		TipButton(s, "ADSButton");
+		Assert.True(s.beltScroll.havaGiffBuff);
+		bool gift = false;
+		for (int i = 0; i < 20 && !gift; i++)
+		{
+			Transform t = s.beltScroll.getSpecialItem();
+			gift = t != null && t.name.StartsWith("buff_gift");
+		}
+		Assert.True(gift);
+		OpenEvent(s, gameEventType.virusAccelerate);
+		TipButton(s, "ADSButton");
+		StandIn.Quit();
+
+		s = TestWorld.Start(newSave: false);
+		StandIn.Run(1);
+		Assert.Equal(2, BuffItems(s).Length);
+		Assert.True(s.beltScroll.havaGiffBuff);
+		Assert.Equal(-8f, s.beltScroll.GetEngine(1).beltIn.velocity);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using PathologicalGames;
 using UnityEngine;
@@ -8,7 +9,7 @@ using Xunit;
 
 public class MiscTests
 {
-	// Runs act with the console captured and returns what it printed.
+	// What act prints.
 	static string Logged(Action act)
 	{
 		StringWriter log = new StringWriter();
@@ -115,12 +116,15 @@ public class MiscTests
 		Assert.True(music.GetComponent<AudioSource>().isPlaying);
 		StandIn.Run(2);
 		Assert.False(music.GetComponent<AudioSource>().isPlaying);
-		for (int i = 0; i < 4; i++)
+		// One click source, played out and spawned again every 2 s, each time with a new pitch.
+		AudioSource click = pool.transform.GetChild(0).GetComponent<AudioSource>();
+		HashSet<float> pitches = new HashSet<float>();
+		for (int i = 0; i < 4; i++, StandIn.Run(2))
 		{
-			float pitch = pool.transform.Find("click(Clone)").GetComponent<AudioSource>().pitch;
-			Assert.InRange(pitch, 0.7f, 1.4f);
-			StandIn.Run(2);
+			Assert.InRange(click.pitch, 0.7f, 1.4f);
+			pitches.Add(click.pitch);
 		}
+		Assert.Equal(4, pitches.Count);
 		Assert.Equal(2, pool.transform.childCount);
 	}
 
@@ -171,5 +175,173 @@ public class MiscTests
 		ani.Play("makeMachine_1", 0, 0);
 		StandIn.Run(0.1f);
 		Assert.True(ani.GetCurrentAnimatorStateInfo(0).IsName("makeMachine_1daiji"));
+	}
+
+	[Fact]
+	public void TallScreenScalesTheBackgroundAndLinesAndPadScreenFitsTheCanvas()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.SetScreen(1125, 2436);
+		Assert.Equal(ScreenType.Screen_2k, DeviceUtil.getInst().curScreenType);
+		BgScaleAdp bg = SceneBuilder.Make<BgScaleAdp>("bg");
+		UICanvasAdptiveCom canvas = SceneBuilder.Make<UICanvasAdptiveCom>("canvas");
+		canvas.GetComponent<CanvasScaler>().matchWidthOrHeight = 0.2f;
+		canvas.gameObject.SetActive(true);
+		bg.gameObject.SetActive(true);
+		StandIn.Step();
+		float tall = 2436f / 1125f / 1.777f;
+		Assert.Equal(tall, bg.transform.localScale.x, 4);
+		Assert.Equal(0.5f, canvas.GetComponent<CanvasScaler>().matchWidthOrHeight);
+		float fit = 1125f / 2436f * 16f / 9f;
+		Assert.Equal(fit, DeviceUtil.getInst().getScreenScale(), 4);
+		Assert.Equal(fit, scene.beltScroll.transform.localScale.x, 4);
+
+		StandIn.SetScreen(1536, 2048);
+		Assert.Equal(ScreenType.Screen_Pad, DeviceUtil.getInst().curScreenType);
+		Assert.Equal(1f, DeviceUtil.getInst().getScreenScale());
+		UguiAdp ui = SceneBuilder.Make<UguiAdp>("ui");
+		ui.gameObject.SetActive(true);
+		canvas = SceneBuilder.Make<UICanvasAdptiveCom>("canvas2");
+		canvas.gameObject.SetActive(true);
+		RectTransform rect = ui.GetComponent<RectTransform>();
+		Assert.Equal(new Vector2(0.5f, 0), rect.anchorMin);
+		Assert.Equal(new Vector2(0.5f, 1), rect.anchorMax);
+		Assert.Equal(1080f, rect.sizeDelta.x);
+		Assert.Equal(1f, canvas.GetComponent<CanvasScaler>().matchWidthOrHeight);
+		bg = SceneBuilder.Make<BgScaleAdp>("bg2");
+		bg.gameObject.SetActive(true);
+		StandIn.Step();
+		Assert.Equal(Vector3.one, bg.transform.localScale);
+	}
+
+	[Fact]
+	public void GreyingThenClearingAnImageRestoresIt()
+	{
+		TestWorld.Start();
+		testGrey grey = SceneBuilder.Make<testGrey>("grey");
+		grey.gameObject.SetActive(true);
+		Image image = grey.transform.Find("Image").GetComponent<Image>();
+		Assert.Equal("Sprites/ImageGrey", image.material.shader.name);
+		image.material = null;
+		Assert.Same(image.defaultMaterial, image.material);
+	}
+
+	[Fact]
+	public void EffectsMakeTheirMaterialBufferAndCloneOnlyWhenTheyShould()
+	{
+		TestWorld.Start();
+		PostEffectBase plain = SceneBuilder.Make<PostEffectBase>("plain");
+		plain.gameObject.SetActive(true);
+		Assert.Null(plain._Material);
+		BloomEffect bloom = SceneBuilder.Make<BloomEffect>("bloom");
+		bloom.gameObject.SetActive(true);
+		Assert.Equal("Custom/Bloom", bloom._Material.shader.name);
+
+		FastDOFPostEffect dof = SceneBuilder.Make<FastDOFPostEffect>("dofCamera");
+		dof.target = new GameObject("hero").transform;
+		SkinnedMeshRenderer body = new GameObject("body").AddComponent<SkinnedMeshRenderer>();
+		body.transform.SetParent(dof.target, false);
+		dof.gameObject.SetActive(true);
+		Camera camera = dof.GetComponent<Camera>();
+		Assert.Equal(new[] { dof.buffer }, camera.GetCommandBuffers(CameraEvent.AfterForwardAlpha));
+		Assert.Contains(dof.buffer.Commands, c => c.StartsWith("DrawRenderer body"));
+		Assert.False(body.enabled);
+		dof.enabled = false;
+		Assert.Null(dof.buffer);
+		Assert.Empty(camera.GetCommandBuffers(CameraEvent.AfterForwardAlpha));
+		dof.enabled = true;
+		Assert.Single(camera.GetCommandBuffers(CameraEvent.AfterForwardAlpha));
+
+		CreamEffect cream = SceneBuilder.Make<CreamEffect>("cream");
+		cream.gameObject.SetActive(true);
+		cream.setSuperCream(true);
+		cream.setSuperCream(false);
+		Assert.False(cream.isSupperCream());
+		Assert.False(cream.transform.Find("supperCreamTr(Clone)").gameObject.activeSelf);
+		cream.setSuperCream(true);
+		cream.setSuperCream(true);
+		Assert.True(cream.isSupperCream());
+		int clones = 0;
+		foreach (Transform t in cream.transform)
+			clones += t.name == "supperCreamTr(Clone)" && t.gameObject.activeSelf ? 1 : 0;
+		Assert.Equal(1, clones);
+	}
+
+	static Engine Line(SceneBuilder scene)
+	{
+		return Array.Find(scene.beltScroll.GetComponentsInChildren<Engine>(), e => e.id == 1);
+	}
+
+	// A row of line 1's upgrade panel, set up as the panel does.
+	static OneUpUI Row(SceneBuilder scene, BeltUpType type)
+	{
+		OneUpUI row = SceneBuilder.Make<OneUpUI>("row" + type);
+		row.gameObject.SetActive(true);
+		row.initUI(1, scene.gameMgr.getEngineInfo(1).lv, type, Line(scene).engineUI);
+		return row;
+	}
+
+	[Fact]
+	public void OneUpRowSpendsThePriceAndRaisesTheLine()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		scene.gameMgr.gold = 1000;
+		OneUpUI row = Row(scene, BeltUpType.beltSpeed);
+		Assert.Equal("$25", row.priceTxt.text);
+		row.upBtn.onClick.Invoke();
+		Assert.Equal(2, scene.gameMgr.getEngineInfo(1).lv);
+		Assert.True(scene.gameMgr.gold == 975);
+		Assert.Equal("2", Line(scene).engineUI.beltUpBtn.transform.Find("lvNum").GetComponent<Text>().text);
+		row.updateUI(2);
+		Assert.Equal("$63", row.priceTxt.text);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void OneUpBulkButtonBuysTheAffordableRunOfUpToTenAndOthersHideTheirs()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		EngineInfo info = scene.gameMgr.getEngineInfo(1);
+		scene.gameMgr.gold = 1000;
+		OneUpUI row = Row(scene, BeltUpType.beltSpeed);
+		OneUpUI earnRow = Row(scene, BeltUpType.earn);
+		Assert.False(row.upBtnMore.gameObject.activeSelf);
+		row.upBtn.onClick.Invoke();
+		row.updateUI(info.lv);
+		// 975 gold buys levels 2 to 8 (63 + 75 + 90 + 108 + 130 + 155 + 183) but not level 9 (215) too.
+		Assert.Equal("7", row.priceMoreNumTxt.text);
+		Assert.Equal("$804", row.priceMoreTxt.text);
+		row.upBtnMore.onClick.Invoke();
+		Assert.Equal(9, info.lv);
+		Assert.True(scene.gameMgr.gold == 171);
+		row.updateUI(info.lv);
+		Assert.False(row.upBtn.interactable);
+		Assert.False(row.upBtnMore.gameObject.activeSelf);
+
+		scene.gameMgr.gold = 1000000000;
+		earnRow.updateUI(info.lv);
+		earnRow.upBtn.onClick.Invoke();
+		Assert.True(earnRow.upBtnMore.gameObject.activeSelf);
+		row.updateUI(info.lv);
+		row.upBtn.onClick.Invoke();
+		Assert.False(earnRow.upBtnMore.gameObject.activeSelf);
+		Assert.True(row.upBtnMore.gameObject.activeSelf);
+		Assert.Equal("10", row.priceMoreNumTxt.text);
+
+		// The run stops at level 100, where the row shows "Max".
+		row.updateUI(95);
+		Assert.Equal("5", row.priceMoreNumTxt.text);
+		row.updateUI(100);
+		Assert.Equal("Max", row.priceTxt.text);
+		Assert.False(row.upBtn.interactable);
+		Assert.False(row.upBtnMore.gameObject.activeSelf);
+
+		GameTool first = SceneBuilder.Make<GameTool>("tool1");
+		GameTool second = SceneBuilder.Make<GameTool>("tool2");
+		second.gameObject.SetActive(true);
+		first.gameObject.SetActive(true);
+		Assert.Same(first, GameTool.getInst());
 	}
 }

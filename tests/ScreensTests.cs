@@ -1,5 +1,8 @@
+// Issue 12: subscription and ad removal, settings and privacy, the new-player guide, the rating prompt.
 using System.Linq;
+using SimpleADS;
 using UnityEngine;
+using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -7,80 +10,300 @@ using Xunit;
 
 public class ScreensTests
 {
+	static T Find<T>(Component root) where T : Component
+	{
+		return root.GetComponentsInChildren<T>(true).FirstOrDefault();
+	}
+
+	// Transform.Find would create a missing child; this only looks.
+	static Transform Named(Component root, string name)
+	{
+		return root.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
+	}
+
+	static void Click(Component c, string path = null)
+	{
+		(path == null ? c.transform : c.transform.Find(path)).GetComponent<Button>().onClick.Invoke();
+	}
+
+	static SubscriptionPanel OpenSubscription(SceneBuilder scene)
+	{
+		Click(scene.gameUIMgr.subscriptionUI.openBtn);
+		StandIn.Step();
+		return Find<SubscriptionPanel>(scene.gameUIMgr.subscriptionUI);
+	}
+
 	[Fact]
-	public void Explore()
+	public void SubscriptionBuyWithUnpaidStoreLeavesThePlayerUnsubscribed()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		SubscriptionPanel panel = OpenSubscription(scene);
+		Assert.NotNull(panel);
+		Assert.False(AdService.BannerShowing);
+
+		panel.buyBtn.onClick.Invoke();
+		StandIn.Step();
+		Assert.False(scene.gameMgr.subscriptionState);
+		Assert.True(scene.gameUIMgr.subscriptionUI.subscriptionPanelActive());
+		Assert.False(AdService.AdsRemoved);
+		Assert.Equal(0, Analytics.Events.Last(e => e.Key == "Subscribe_Pay").Value["value"]);
+
+		panel.closeBtn.onClick.Invoke();
+		StandIn.Step();
+		Assert.False(scene.gameUIMgr.subscriptionUI.subscriptionPanelActive());
+		Assert.True(AdService.BannerShowing);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void PayingStoreMakesASubscriberWhoseVipButtonGrantsSuperAccelerate()
 	{
 		SceneBuilder scene = TestWorld.Start();
 		StandIn.Run(1);
 		SubscriptionUI sub = scene.gameUIMgr.subscriptionUI;
-		System.Console.WriteLine("open active " + sub.openBtn.gameObject.activeSelf + " vip " + sub.vipBtn.gameObject.activeSelf + " banner " + SimpleADS.AdService.BannerShowing);
-		sub.openBtn.GetComponent<Button>().onClick.Invoke();
-		StandIn.Step();
-		SubscriptionPanel panel = sub.GetComponentsInChildren<SubscriptionPanel>().FirstOrDefault();
-		System.Console.WriteLine("panel " + panel + " windows " + scene.gameUIMgr.openWindowCount + " removed " + SimpleADS.AdService.AdsRemoved);
-		panel.buyBtn.onClick.Invoke();
-		StandIn.Step();
-		System.Console.WriteLine("after unpaid: sub " + scene.gameMgr.subscriptionState + " panelActive " + sub.subscriptionPanelActive());
+		SubscriptionPanel panel = OpenSubscription(scene);
 		StoreStandIn.PayNext = true;
 		panel.buyBtn.onClick.Invoke();
 		StandIn.Step();
-		System.Console.WriteLine("after paid: sub " + scene.gameMgr.subscriptionState + " panelActive " + sub.subscriptionPanelActive() + " vip " + sub.vipBtn.gameObject.activeSelf + " removed " + SimpleADS.AdService.AdsRemoved+ " windows " + scene.gameUIMgr.openWindowCount);
-		sub.vipBtn.GetComponent<Button>().onClick.Invoke();
+		Assert.True(scene.gameMgr.subscriptionState);
+		Assert.False(sub.subscriptionPanelActive());
+		Assert.True(AdService.AdsRemoved);
+		Assert.True(scene.gameMgr.getEventBuffByType(gameEventType.ads).isVip);
+		Assert.True(sub.vipBtn.gameObject.activeSelf);
+
+		Click(sub.vipBtn);
 		StandIn.Run(1);
-		System.Console.WriteLine("vip: super " + scene.gameMgr.superAccelerateNum + " vipBtn " + sub.vipBtn.gameObject.activeSelf + " isSuper " + Camera.main.GetComponent<RadialBlurEffect2>().enabled);
-		StandIn.Run(61);
-		System.Console.WriteLine("vip after 61: isSuper " + Camera.main.GetComponent<RadialBlurEffect2>().enabled);
-		System.Console.WriteLine("errors " + StandIn.ErrorCount);
+		Assert.False(sub.vipBtn.gameObject.activeSelf);
+		Assert.Equal(1, scene.gameMgr.superAccelerateNum);
+		Assert.True(Camera.main.GetComponent<RadialBlurEffect2>().enabled);
+		StandIn.Run(60);
+		Assert.False(Camera.main.GetComponent<RadialBlurEffect2>().enabled);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 
 	[Fact]
-	public void ExploreGuide()
+	public void StoreAnswerAtStartKeepsOrCancelsTheSavedSubscription()
 	{
 		SceneBuilder scene = TestWorld.Start();
 		StandIn.Run(1);
-		Guide guide = scene.gameUIMgr.guide;
+		scene.gameMgr.subscriptionState = true;
+		scene.gameMgr.vipAccelerateTime = GameDataUtils.getCurDayString();
+		StandIn.Quit();
+
+		scene = TestWorld.Start(newSave: false);
+		StoreStandIn.SubscriptionReceipt = true;
+		StandIn.Run(1);
+		Assert.True(scene.gameMgr.subscriptionState);
+		// The VIP speed-up was used today: not offered again.
+		Assert.False(scene.gameUIMgr.subscriptionUI.vipBtn.gameObject.activeSelf);
+		StandIn.Quit();
+
+		// No receipt any more: the store's answer ends the subscription.
+		scene = TestWorld.Start(newSave: false);
+		StandIn.Run(1);
+		Assert.False(scene.gameMgr.subscriptionState);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void RemoveAdsButtonBuysProductOneAndHidesOnlyWhenPaid()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		Transform btn = scene.gameUIMgr.uiTopPanel.transform.Find("removeAdsBtn");
+		Click(btn);
+		Assert.True(btn.gameObject.activeSelf);
+		Assert.False(scene.gameMgr.isRemoveAds);
+		Assert.True(AdService.BannerShowing);
+
+		StoreStandIn.PayNext = true;
+		Click(btn);
+		Assert.False(btn.gameObject.activeSelf);
+		Assert.True(scene.gameMgr.isRemoveAds);
+		Assert.True(AdService.AdsRemoved);
+		Assert.False(AdService.BannerShowing);
+	}
+
+	[Fact]
+	public void SettingsOpenPrivacyAndLanguageAndClose()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		GameUIMgr ui = scene.gameUIMgr;
+		Click(ui.uiTopPanel.setBtn);
+		StandIn.Step();
+		SetUI set = Find<SetUI>(ui);
+		Assert.Equal(1, ui.openWindowCount);
+
+		Click(set, "secretBtn");
+		StandIn.Step();
+		SecretUI secret = Find<SecretUI>(ui);
+		Assert.True(secret.startUI.activeSelf && !secret.dataMgrUI.activeSelf);
+		secret.clickBtn(0);
+		StandIn.Step();
+		Assert.True(scene.gameMgr.secretAgree);
+		Assert.Null(Find<SecretUI>(ui));
+		Assert.Equal(1, ui.openWindowCount);
+
+		Click(set, "languageBtn");
+		StandIn.Step();
+		Assert.Null(Find<SetUI>(ui));
+		Assert.NotNull(Named(ui, "languagePanelUI(Clone)"));
+
+		Click(ui.uiTopPanel.setBtn);
+		StandIn.Step();
+		Click(Find<SetUI>(ui), "closeBtn");
+		StandIn.Step();
+		Assert.Null(Find<SetUI>(ui));
+		Assert.Equal(0, ui.openWindowCount);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void SecretUIAgreeRunsTheStoredActionOnceAndEachButtonDoesItsPart()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		scene.gameUIMgr.openSecret(false);
+		StandIn.Step();
+		SecretUI secret = Find<SecretUI>(scene.gameUIMgr);
+		int runs = 0;
+		secret.showStart(() => runs++);
+		Transform ask = secret.startUI.transform.Find("askbg");
+		secret.clickBtn(1);
+		Assert.False(ask.gameObject.activeSelf);
+		Assert.True(secret.startUI.transform.Find("reAskbg").gameObject.activeSelf);
+		bool msg1 = ask.Find("msg1").gameObject.activeSelf;
+		secret.clickBtn(8);
+		Assert.Equal(!msg1, ask.Find("msg1").gameObject.activeSelf);
+		Assert.Equal(msg1, ask.Find("msg2").gameObject.activeSelf);
+
+		secret.clickBtn(2);
+		Assert.Equal(1, runs);
+		Assert.False(secret.gameObject.activeSelf);
+
+		secret.showDataMgr();
+		secret.gameObject.SetActive(true);
+		secret.clickBtn(5);
+		Assert.True(secret.dataMgrUI.transform.Find("collectMsg").gameObject.activeSelf);
+		secret.clickBtn(7);
+		Assert.False(secret.gameObject.activeSelf);
+		Assert.Equal(1, runs);
+
+		PlayerPrefs.SetInt("languageID", 1);
+		secret.clickBtn(4);
+		Assert.False(PlayerPrefs.HasKey("languageID"));
+		Assert.True(StandIn.QuitRequested);
+	}
+
+	// First sale, then the line level button opens the panel: guide steps 1 and 2 done.
+	static void GuideToStepTwo(SceneBuilder scene, Engine line1)
+	{
+		Assert.Equal(0, scene.gameMgr.guideIndex);
+		Assert.True(scene.gameUIMgr.guide.isGuiding());
+		line1.sellItem();
+		Assert.Equal(1, scene.gameMgr.guideIndex);
+		StandIn.Run(1);
+		Click(line1.engineUI.beltUpBtn);
+		Assert.Equal(2, scene.gameMgr.guideIndex);
+	}
+
+	[Fact]
+	public void GuideAdvancesFromStepZeroToTwoThroughFirstSaleAndLineLevelButton()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
+		GuideToStepTwo(scene, Find<Engine>(scene.beltScroll));
+		StandIn.Run(1);
+		// The panel's upgrade button is pointed at next (step 6).
+		Assert.True(scene.gameUIMgr.guide.isGuiding());
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void GuideGoesOnThroughPanelLevelUpLineTwoAndFirstEventHidingBehindWindows()
+	{
+		SceneBuilder scene = TestWorld.Start();
+		StandIn.Run(1);
 		GameMgr gm = scene.gameMgr;
-		System.Console.WriteLine("G0 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " gold " + gm.gold);
-		Engine e1 = scene.beltScroll.GetComponentsInChildren<Engine>().First(e => e.id == 1);
-		e1.sellItem();
+		GameUIMgr ui = scene.gameUIMgr;
+		GuideToStepTwo(scene, Find<Engine>(scene.beltScroll));
 		StandIn.Run(1);
-		System.Console.WriteLine("G1 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " gold " + gm.gold);
-		for (int k = 0; k < 20 && !guide.isGuiding(); k++) { e1.sellItem(); StandIn.Run(0.5f); }
-		System.Console.WriteLine("G1b idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " gold " + gm.gold);
-		e1.engineUI.beltUpBtn.onClick.Invoke();
+		Click(ui.beltLevelUpUI, "bg/upButton");
+		Assert.Equal(6, gm.guideIndex);
+		Click(ui.beltLevelUpUI, "bg/closeButton");
+		Assert.Equal(7, gm.guideIndex);
+
+		while (gm.level < 5)
+		{
+			gm.addGold(gm.needExp);
+			StandIn.Run(0.5f);
+			Click(ui.uiTopPanel.upBtn);
+			StandIn.Run(0.5f);
+			if (gm.level == 2)
+				Assert.Equal(3, gm.guideIndex);
+		}
+		// The line 2 pointer is built behind the open level-up tip and shows once the tip closes.
+		Transform pointer = (Transform)typeof(Guide).GetField("guideClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui.guide);
+		Assert.True(ui.guide.isGuiding() && ui.openWindowCount > 0);
+		Assert.False(pointer.gameObject.activeSelf);
+		Click(ui.tipUI, "tip/sureButton");
 		StandIn.Run(1);
-		System.Console.WriteLine("G2 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " windows " + scene.gameUIMgr.openWindowCount);
-		Transform bg = scene.gameUIMgr.beltLevelUpUI.transform.Find("bg");
-		bg.Find("upButton").GetComponent<Button>().onClick.Invoke();
-		StandIn.Run(1);
-		System.Console.WriteLine("G6 idx " + gm.guideIndex + " guiding " + guide.isGuiding());
-		bg.Find("closeButton").GetComponent<Button>().onClick.Invoke();
-		StandIn.Run(1);
-		System.Console.WriteLine("G7 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " windows " + scene.gameUIMgr.openWindowCount+ " level " + gm.level);
-		gm.addGold(gm.needExp);
-		StandIn.Run(1);
-		System.Console.WriteLine("G3pre idx " + gm.guideIndex + " guiding " + guide.isGuiding());
-		scene.gameUIMgr.uiTopPanel.upBtn.onClick.Invoke();
-		StandIn.Run(1);
-		System.Console.WriteLine("G3 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " windows " + scene.gameUIMgr.openWindowCount + " level " + gm.level);
-		while (gm.level < 5) { gm.addGold(gm.needExp); StandIn.Run(0.5f); scene.gameUIMgr.uiTopPanel.upBtn.onClick.Invoke(); StandIn.Run(0.5f); }
-		System.Console.WriteLine("L5 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " windows " + scene.gameUIMgr.openWindowCount + " level " + gm.level);
-		BeltUnLockUI unlock = scene.beltScroll.GetComponentsInChildren<BeltUnLockUI>(true).FirstOrDefault(u => u.beltId == 2);
-		System.Console.WriteLine("unlock " + unlock);
-		Engine e2 = scene.beltScroll.GetComponentsInChildren<Engine>(true).First(e => e.id == 2);
-		System.Console.WriteLine("e2 " + e2.transform.parent + " ui " + e2.engineUI.transform.parent + " info " + gm.getEngineInfo(2) + " state " + gm.getEngineInfo(2)?.state);
-		foreach (Transform c in e2.engineUI.transform) System.Console.WriteLine(" ch " + c.name);
-		foreach (var c in scene.gameUIMgr.GetComponentsInChildren<Transform>(true)) if (c.name.Contains("Clone") && !c.name.StartsWith("Pest")) System.Console.WriteLine(" clone " + c.name + " active " + c.gameObject.activeInHierarchy);
+		Assert.Equal(0, ui.openWindowCount);
+		Assert.True(pointer.gameObject.activeSelf);
+
 		gm.addGold(1000);
-		unlock.transform.Find("moneyBtn").GetComponent<Button>().onClick.Invoke();
-		StandIn.Run(1);
-		System.Console.WriteLine("G4 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " windows " + scene.gameUIMgr.openWindowCount + " level " + gm.level);
+		Click(Find<BeltUnLockUI>(scene.beltScroll), "moneyBtn");
+		Assert.Equal(4, gm.guideIndex);
 		StandIn.Run(16);
-		Button eventBtn = scene.gameUIMgr.eventUI.transform.Find("eventBtn").GetComponent<Button>();
-		System.Console.WriteLine("G5pre idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " eventBtn " + eventBtn.gameObject.activeSelf);
-		eventBtn.onClick.Invoke();
+		Click(ui.eventUI, "eventBtn");
+		Assert.Equal(5, gm.guideIndex);
+		Assert.True(gm.unlockBottomBuffEventBtn);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void RatingPromptOpensOnItsTriggersAtMostOncePerDay()
+	{
+		SceneBuilder scene = TestWorld.Start();
 		StandIn.Run(1);
-		System.Console.WriteLine("G5 idx " + gm.guideIndex + " guiding " + guide.isGuiding() + " unlockBottom " + gm.unlockBottomBuffEventBtn);
-		System.Console.WriteLine("errors " + StandIn.ErrorCount);
+		GameMgr gm = scene.gameMgr;
+		GameUIMgr ui = scene.gameUIMgr;
+		System.Func<Transform> panel = () => Named(ui, "EvaluatePanel(Clone)");
+
+		// A request in the first two minutes waits for the two-minute mark.
+		ui.autoOpenEvaluateUI();
+		Assert.Null(panel());
+		gm.playTime = 118;
+		StandIn.Run(2.5f);
+		Assert.NotNull(panel());
+
+		// Once a day: a new request the same day opens nothing.
+		Object.Destroy(panel().gameObject);
+		StandIn.Step();
+		gm.playTime = 598;
+		StandIn.Run(2.5f);
+		Assert.Null(panel());
+
+		// Next day: every third super accelerate opens it, unless offline, refused six times or rated.
+		gm.preAutoOpenEvaluateTime = string.Empty;
+		gm.superAccelerateNum = 3;
+		StandIn.InternetReachable = false;
+		ui.eventUI.setSuperAccelerate(1f);
+		StandIn.Run(1.5f);
+		Assert.Null(panel());
+		StandIn.InternetReachable = true;
+		gm.rejectEvaluateNum = 6;
+		ui.autoOpenEvaluateUI();
+		gm.rejectEvaluateNum = 0;
+		gm.isEvaluate = true;
+		ui.autoOpenEvaluateUI();
+		Assert.Null(panel());
+		gm.isEvaluate = false;
+		ui.eventUI.setSuperAccelerate(1f);
+		StandIn.Run(1.5f);
+		Assert.NotNull(panel());
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

@@ -1,106 +1,345 @@
-using System;
+// Issue 8: upgrading lines (gold, ad, diamonds, rebirth), unlocking lines and levelling up, through the buttons.
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
 public class UpgradeTests
 {
+	// A new game whose lines 1..lines are unlocked at level lv (the save a longer game would hold).
+	static SceneBuilder Game(int lines = 1, int lv = 1)
+	{
+		SceneBuilder s = TestWorld.Start();
+		for (int id = 2; id <= lines; id++)
+		{
+			s.gameMgr.createEngineInfo(id).state = 2;
+		}
+		s.gameMgr.getEngineInfo(1).lv = lv;
+		s.gameMgr.maxUnlockEngineID = lines;
+		StandIn.Run(0.2f);
+		return s;
+	}
+
+	static Engine Line(int id)
+	{
+		return BeltScroll.getInst().GetEngine(id);
+	}
+
+	static Button Btn(Transform root, string path)
+	{
+		return root.Find(path).GetComponent<Button>();
+	}
+
+	static string Txt(Transform root, string path)
+	{
+		return root.Find(path).GetComponent<Text>().text;
+	}
+
+	// A player can press only a shown, enabled button.
+	static void Click(Button b)
+	{
+		Assert.True(b.gameObject.activeInHierarchy && b.interactable, b.name + " is not pressable");
+		b.onClick.Invoke();
+	}
+
+	static Transform OpenLevelUpPanel(SceneBuilder s, int id)
+	{
+		Click(Line(id).engineUI.beltUpBtn);
+		StandIn.Run(0.1f);
+		return s.gameUIMgr.beltLevelUpUI.transform.Find("bg");
+	}
+
+	// Earned gold fills the bar; the level-up button, then the tip's collect.
 	static void LevelUp(SceneBuilder s)
 	{
-		GameMgr g = GameMgr.getInst();
-		g.addGold(g.needExp);
+		s.gameMgr.addGold(s.gameMgr.needExp);
+		StandIn.Run(0.2f);
+		Click(s.gameUIMgr.uiTopPanel.upBtn);
+		Click(Btn(s.gameUIMgr.tipUI.transform, s.gameMgr.subscriptionState ? "tip/sureButtonVIP" : "tip/sureButton"));
+		StandIn.Run(0.2f);
+	}
+
+	static Transform AdPanel(SceneBuilder s, int id)
+	{
+		Click(Line(id).engineUI.adsUpBtn);
+		Assert.Equal(Vector3.zero, s.gameUIMgr.uiTipPanel.transform.localPosition);
+		return s.gameUIMgr.uiTipPanel.transform.Find("PanelInfo/ADSAndDiamondButton");
+	}
+
+	// Level 12 (every 4th from 12 offers free EXP) with the bar 60% full.
+	static TopPanelUI FreeExpShown(SceneBuilder s)
+	{
+		s.gameMgr.level = 11;
+		LevelUp(s);
+		s.gameMgr.addGold(s.gameMgr.needExp * 6 / 10);
 		StandIn.Run(0.3f);
 		TopPanelUI top = s.gameUIMgr.uiTopPanel;
-		Console.WriteLine("bar " + top.bar.fillAmount + " upBtn interactable " + top.upBtn.interactable + " active " + top.upBtn.gameObject.activeInHierarchy);
-		BigInteger before = g.gold;
-		top.upBtn.onClick.Invoke();
-		Transform tip = s.gameUIMgr.tipUI.transform.Find("tip");
-		Console.WriteLine("level " + g.level + " tip active " + s.gameUIMgr.tipUI.gameObject.activeSelf + " earn " + tip.Find("sureButton/earnbg/earnTxt").GetComponent<Text>().text + " offline15 " + g.getOffLineGold(15) + " offline30 " + g.getOffLineGold(30));
-		tip.Find("sureButton").GetComponent<Button>().onClick.Invoke();
-		StandIn.Run(0.3f);
-		Console.WriteLine("gold +" + (g.gold - before) + " tip active " + s.gameUIMgr.tipUI.gameObject.activeSelf + " needExp " + g.needExp + " errors " + StandIn.ErrorCount);
+		Assert.True(top.adsUpBtn.gameObject.activeSelf);
+		Assert.False(top.upBtn.gameObject.activeSelf);
+		return top;
 	}
 
 	[Fact]
-	public void ExploreRebirth()
+	public void PlusOneSpendsTheShownPriceRaisesTheLineAndCloseStopsTheRefresh()
 	{
-		SceneBuilder s = TestWorld.Start();
-		StandIn.Run(1);
-		GameMgr g = GameMgr.getInst();
-		for (int i = 0; i < 9; i++) LevelUp(s);
-		for (int id = 2; id <= 3; id++)
-		{
-			BeltUnLockUI u = s.beltScroll.GetEngine(id).engineUI.GetComponentsInChildren<BeltUnLockUI>()[0];
-			u.transform.Find("moneyBtn").GetComponent<Button>().onClick.Invoke();
-			StandIn.Run(0.1f);
-		}
-		Console.WriteLine("max " + g.maxUnlockEngineID + " level " + g.level);
-		Engine e1 = s.beltScroll.GetEngine(1);
-		e1.getInfo().lv = 99;
-		g.gold = 100000;
-		e1.engineUI.beltUpBtn.onClick.Invoke();
-		BeltLevelUpUI ui = s.gameUIMgr.beltLevelUpUI;
-		Transform bg = ui.transform.Find("bg");
-		Console.WriteLine("price " + bg.Find("upButton/goldText").GetComponent<Text>().text + " more " + bg.Find("upButtonMore/goldText").GetComponent<Text>().text + " " + bg.Find("upButtonMore/Text (1)").GetComponent<Text>().text + " errors " + StandIn.ErrorCount);
-		bg.Find("upButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("lv " + e1.getInfo().lv + " active " + ui.gameObject.activeSelf + " errors " + StandIn.ErrorCount);
-		StandIn.Run(1);
-		e1.engineUI.beltUpBtn.onClick.Invoke();
+		SceneBuilder s = Game();
+		s.gameMgr.gold = 1000;
+		Transform bg = OpenLevelUpPanel(s, 1);
+		Assert.Equal("$25", Txt(bg, "upButton/goldText"));
+		Click(Btn(bg, "upButton"));
+
+		Engine e = Line(1);
+		Assert.Equal("975", s.gameMgr.gold.ToString());
+		Assert.Equal(2, e.getInfo().lv);
+		Assert.Equal("LV 2", Txt(bg, "lvText"));
+		Assert.Equal("2", Txt(e.engineUI.beltUpBtn.transform, "lvNum"));
+		Assert.Equal(25, e.productivity);
+		Assert.Equal(s.gameMgr.getBeltSpeed(2), e.beltSpeedNum);
+		Assert.Equal("50", e.sellPrice.ToString());
+		Assert.Equal("25", Txt(bg, "item1/fromLvText"));
+		Assert.Equal("30", Txt(bg, "item1/toLvText"));
+
+		// Too little gold greys the button on the next refresh.
+		s.gameMgr.gold = 10;
 		StandIn.Run(1.1f);
-		Console.WriteLine("rebirthBG " + bg.Find("rebirthBG").gameObject.activeSelf + " btn " + bg.Find("rebirthBG/rebirthButton").GetComponent<Button>().interactable + " up " + bg.Find("upButton").gameObject.activeSelf + " cannot " + bg.Find("canNotRebirthTip").gameObject.activeSelf + " errors " + StandIn.ErrorCount);
-		BigInteger p0 = e1.sellPrice;
-		bg.Find("rebirthBG/rebirthButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("after rebirth lv " + e1.getInfo().lv + " rebirth " + e1.getInfo().rebirthLv + " scale " + g.globalSellScale + " sell " + p0 + "->" + e1.sellPrice + " active " + ui.gameObject.activeSelf + " errors " + StandIn.ErrorCount);
-		StandIn.Run(1.1f);
-		bg.Find("closeButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("closed " + ui.gameObject.activeSelf);
-		StandIn.Run(1);
-		Console.WriteLine("errors " + StandIn.ErrorCount);
+		Assert.False(Btn(bg, "upButton").interactable);
+		Assert.Equal("$10", Txt(s.gameUIMgr.beltLevelUpUI.transform, "TopPanel/MoneyInfo/Text"));
+
+		Click(Btn(bg, "closeButton"));
+		Assert.False(s.gameUIMgr.beltLevelUpUI.gameObject.activeSelf);
+		s.gameMgr.gold = 5000;
+		StandIn.Run(1.5f);
+		Assert.Equal("$10", Txt(s.gameUIMgr.beltLevelUpUI.transform, "TopPanel/MoneyInfo/Text"));
+		Assert.False(Btn(bg, "upButton").interactable);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 
 	[Fact]
-	public void Explore()
+	public void PlusFiveWithTooLittleGoldDoesNothingAndNear100OffersWhatIsLeft()
 	{
-		SceneBuilder s = TestWorld.Start();
-		StandIn.Run(1);
-		GameMgr g = GameMgr.getInst();
-		for (int i = 0; i < 10; i++) LevelUp(s);
-		for (int i = 0; i < 3; i++) LevelUp(s);
-		Engine e2 = s.beltScroll.GetEngine(2);
-		BeltUnLockUI u2 = e2.engineUI.GetComponentsInChildren<BeltUnLockUI>()[0];
-		Console.WriteLine("level " + g.level + " u2 " + (u2 != null) + " money " + u2.transform.Find("moneyBtn").GetComponent<Button>().interactable);
-		u2.transform.Find("moneyBtn").GetComponent<Button>().onClick.Invoke();
-		StandIn.Run(0.1f);
-		Console.WriteLine("state " + e2.getInfo().state + " max " + g.maxUnlockEngineID + " effects " + s.gameUIMgr.GetComponentsInChildren<OpenNewBeltEffectUI>().Length + " sell " + e2.sellPrice + " upBtnTr " + e2.engineUI.upBtnTr.gameObject.activeSelf);
-		Engine e3 = s.beltScroll.GetEngine(3);
-		Console.WriteLine("line3 info " + (e3.getInfo() == null ? "null" : e3.getInfo().state.ToString()) + " ui " + e3.engineUI.GetComponentsInChildren<BeltUnLockUI>().Length);
-		BigInteger gold0 = g.gold;
-		StandIn.Run(30);
-		Console.WriteLine("gold after 30s: " + gold0 + " -> " + g.gold + " sold2 " + e2.sellCount + " sold1 " + s.beltScroll.GetEngine(1).sellCount);
-		// ads unlock of line 3
-		BeltUnLockUI u3 = e3.engineUI.GetComponentsInChildren<BeltUnLockUI>()[0];
-		Button ads = u3.transform.Find("adsBtn").GetComponent<Button>();
-		Console.WriteLine("ads active " + ads.gameObject.activeSelf + " inter " + ads.interactable + " txt " + ads.transform.Find("Text").GetComponent<Text>().text);
-		ads.onClick.Invoke();
-		StandIn.Run(0.6f);
-		Console.WriteLine("after 1 ad: state " + e3.getInfo().state + " adsNum " + e3.getInfo().unlockAdsNum + " txt " + ads.transform.Find("Text").GetComponent<Text>().text);
-		ads.onClick.Invoke();
-		StandIn.Run(0.6f);
-		Console.WriteLine("after 2 ads: state " + e3.getInfo().state + " adsNum " + e3.getInfo().unlockAdsNum + " max " + g.maxUnlockEngineID);
-		// ad upgrade of line 2
-		e2.engineUI.adsUpBtn.onClick.Invoke();
-		UITipPanel tp = s.gameUIMgr.uiTipPanel;
-		Console.WriteLine("tip pos " + tp.transform.localPosition + " lv2 " + e2.getInfo().lv);
-		tp.transform.Find("PanelInfo/ADSAndDiamondButton/ADSButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("after ad: lv2 " + e2.getInfo().lv + " tip pos " + tp.transform.localPosition);
+		SceneBuilder s = Game();
+		s.gameMgr.gold = 360;
+		Transform bg = OpenLevelUpPanel(s, 1);
+		Button more = Btn(bg, "upButtonMore");
+		Assert.Equal("$361", Txt(bg, "upButtonMore/goldText"));
+		Assert.False(more.interactable);
+		more.onClick.Invoke();
+		Assert.Equal(1, Line(1).getInfo().lv);
+		Assert.Equal("360", s.gameMgr.gold.ToString());
+
+		s.gameMgr.gold = 361;
+		StandIn.Run(1.1f);
+		Click(more);
+		Assert.Equal(6, Line(1).getInfo().lv);
+		Assert.Equal("0", s.gameMgr.gold.ToString());
+
+		// At 97 only 97 and 98 are affordable: +2 at their price.
+		Line(1).getInfo().lv = 97;
+		BigInteger two = s.gameMgr.getBeltUpNeedGold(1, BeltUpType.beltSpeed, 97) + s.gameMgr.getBeltUpNeedGold(1, BeltUpType.beltSpeed, 98);
+		s.gameMgr.gold = two;
+		StandIn.Run(1.1f);
+		Assert.Equal("+2", Txt(bg, "upButtonMore/Text (1)"));
+		Assert.Equal("$" + s.gameMgr.getUnitOnePointString(two), Txt(bg, "upButtonMore/goldText"));
+		Click(more);
+		Assert.Equal(99, Line(1).getInfo().lv);
+		Assert.Equal("0", s.gameMgr.gold.ToString());
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void AdUpgradeAddsTenLevelsAndStopsAt100()
+	{
+		SceneBuilder s = Game(2);
+		Click(Btn(AdPanel(s, 2), "ADSButton"));
+		Assert.Equal(11, Line(2).getInfo().lv);
+		Assert.Equal(new Vector3(5000, 5000, 0), s.gameUIMgr.uiTipPanel.transform.localPosition);
+
+		Line(2).getInfo().lv = 95;
+		Click(Btn(AdPanel(s, 2), "ADSButton"));
+		Assert.Equal(100, Line(2).getInfo().lv);
+		StandIn.Run(0.5f);
+		Assert.False(Line(2).engineUI.adsUpBtn.gameObject.activeSelf);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void DiamondPathsWithTooFewDiamondsChangeNothing()
+	{
+		SceneBuilder s = Game(3, 100);
 		Config.CurrentDiamond = 4;
-		e2.engineUI.adsUpBtn.onClick.Invoke();
-		tp.transform.Find("PanelInfo/ADSAndDiamondButton/DiamondButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("after diamond(4): lv2 " + e2.getInfo().lv + " noEnough pos " + s.gameUIMgr.noEnoughTup.transform.localPosition);
-		Config.CurrentDiamond = 5;
-		tp.transform.Find("PanelInfo/ADSAndDiamondButton/DiamondButton").GetComponent<Button>().onClick.Invoke();
-		Console.WriteLine("after diamond(5): lv2 " + e2.getInfo().lv + " dia " + Config.CurrentDiamond);
+		Click(Btn(AdPanel(s, 2), "DiamondButton"));
+		Assert.Equal(1, Line(2).getInfo().lv);
+		Assert.Equal(-830f, s.gameUIMgr.noEnoughTup.transform.localPosition.y);
+
+		Transform bg = OpenLevelUpPanel(s, 1);
+		Click(Btn(bg, "rebirthBG/DiamondButton"));
+		Assert.Equal(100, Line(1).getInfo().lv);
+		Assert.Equal(0, Line(1).getInfo().rebirthLv);
+		Click(Btn(bg, "closeButton"));
+
+		TopPanelUI top = FreeExpShown(s);
+		BigInteger need = s.gameMgr.needExp;
+		Click(top.adsUpBtn);
+		Click(Btn(s.gameUIMgr.uiTipPanel.transform, "PanelInfo/ADSAndDiamondButton/DiamondButton"));
 		StandIn.Run(1);
-		Console.WriteLine("errors " + StandIn.ErrorCount);
+		Assert.Equal(need, s.gameMgr.needExp);
+		Assert.Equal(4, Config.CurrentDiamond);
+
+		// Five diamonds buy the line's ten levels.
+		Config.CurrentDiamond = 5;
+		Click(Btn(AdPanel(s, 2), "DiamondButton"));
+		Assert.Equal(11, Line(2).getInfo().lv);
+		Assert.Equal(0, Config.CurrentDiamond);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void RebirthAt100NeedsTwoLaterLinesAndResetsTheLineForAHigherScale()
+	{
+		SceneBuilder s = Game(3, 99);
+		Line(2).getInfo().lv = 100;
+		s.gameMgr.gold = 100000;
+		Transform bg = OpenLevelUpPanel(s, 1);
+		Click(Btn(bg, "upButton"));
+		// Reaching 100 closes the panel; reopened it offers rebirth in place of the upgrades.
+		Assert.False(s.gameUIMgr.beltLevelUpUI.gameObject.activeSelf);
+		bg = OpenLevelUpPanel(s, 1);
+		Assert.True(bg.Find("rebirthBG").gameObject.activeSelf);
+		Assert.False(bg.Find("upButton").gameObject.activeSelf);
+
+		Click(Btn(bg, "rebirthBG/rebirthButton"));
+		Assert.Equal(1, Line(1).getInfo().lv);
+		Assert.Equal(1, Line(1).getInfo().rebirthLv);
+		Assert.Equal(102, s.gameMgr.globalSellScale);
+		Assert.Equal("134", Line(1).sellPrice.ToString());
+		Assert.Equal(s.gameMgr.getSellPrice(2, 100).ToString(), Line(2).sellPrice.ToString());
+
+		Line(1).getInfo().lv = 100;
+		Config.CurrentDiamond = 5;
+		StandIn.Run(1.1f);
+		Click(Btn(bg, "rebirthBG/DiamondButton"));
+		Assert.Equal(2, Line(1).getInfo().rebirthLv);
+		Assert.Equal(0, Config.CurrentDiamond);
+		Click(Btn(bg, "closeButton"));
+
+		// Line 2 has one later line only: a tip names the level that allows it.
+		bg = OpenLevelUpPanel(s, 2);
+		Assert.False(bg.Find("rebirthBG").gameObject.activeSelf);
+		Assert.Equal(GameDataMgr.getInst().getLanguageTxt(88) + 15, Txt(bg, "canNotRebirthTip/resetTips"));
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void UnlockingAtTheRightLevelMakesTheLineProduce()
+	{
+		SceneBuilder s = Game();
+		LevelUp(s);
+		LevelUp(s);
+		LevelUp(s);
+		// Level 4: line 2 (level 5) shows its unlock, not yet pressable, with no ad offer.
+		BeltUnLockUI unlock = Line(2).engineUI.GetComponentsInChildren<BeltUnLockUI>()[0];
+		Button money = Btn(unlock.transform, "moneyBtn");
+		Assert.False(money.interactable);
+		Assert.False(unlock.transform.Find("adsBtn").gameObject.activeSelf);
+		money.onClick.Invoke();
+		Assert.Equal(0, Line(2).getInfo().state);
+
+		LevelUp(s);
+		Assert.Equal(5, s.gameMgr.level);
+		Click(money);
+		Assert.Equal(2, Line(2).getInfo().state);
+		Assert.Equal(2, s.gameMgr.maxUnlockEngineID);
+		Assert.Single(s.gameUIMgr.GetComponentsInChildren<OpenNewBeltEffectUI>());
+		Assert.True(Line(2).engineUI.upBtnTr.gameObject.activeSelf);
+
+		BigInteger gold = s.gameMgr.gold;
+		StandIn.Run(12);
+		Assert.True(Line(2).sellCount > 0, "line 2 sold nothing");
+		Assert.True(s.gameMgr.gold > gold);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void AdsUnlockEarlyOneAdPerMissingLevelCountedWithinALevel()
+	{
+		SceneBuilder s = Game();
+		for (int i = 0; i < 7; i++)
+		{
+			LevelUp(s);
+		}
+		// Level 8: unlocking line 2 makes line 3 (level 10) unlockable.
+		Assert.Empty(Line(3).engineUI.GetComponentsInChildren<BeltUnLockUI>());
+		Click(Btn(Line(2).engineUI.GetComponentsInChildren<BeltUnLockUI>()[0].transform, "moneyBtn"));
+		StandIn.Run(0.1f);
+		Transform unlock = Line(3).engineUI.GetComponentsInChildren<BeltUnLockUI>()[0].transform;
+		Assert.Equal("0/2", Txt(unlock, "adsBtn/Text"));
+		Click(Btn(unlock, "adsBtn"));
+		StandIn.Run(0.6f);
+		Assert.Equal("1/2", Txt(unlock, "adsBtn/Text"));
+		Assert.Equal(0, Line(3).getInfo().state);
+
+		// A level-up clears the count: one level missing now needs one ad.
+		LevelUp(s);
+		Assert.Equal("0/1", Txt(unlock, "adsBtn/Text"));
+		Click(Btn(unlock, "adsBtn"));
+		Assert.Equal(2, Line(3).getInfo().state);
+		Assert.Equal(3, s.gameMgr.maxUnlockEngineID);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void LevelUpRaisesTheLevelAndTheTipPaysItsGold()
+	{
+		SceneBuilder s = Game();
+		TopPanelUI top = s.gameUIMgr.uiTopPanel;
+		s.gameMgr.addGold(599);
+		StandIn.Run(0.2f);
+		Assert.False(top.upBtn.interactable);
+		s.gameMgr.addGold(1);
+		StandIn.Run(0.2f);
+		Click(top.upBtn);
+		Assert.Equal(2, s.gameMgr.level);
+		Assert.Equal("2", top.lvTxt.text);
+		Assert.Equal("6570", s.gameMgr.needExp.ToString());
+
+		BigInteger pay = s.gameMgr.getOffLineGold(30);
+		Transform tip = s.gameUIMgr.tipUI.transform.Find("tip");
+		Assert.Equal(s.gameMgr.getUnitOnePointString(pay), Txt(tip, "sureButton/earnbg/earnTxt"));
+		BigInteger gold = s.gameMgr.gold;
+		Click(Btn(tip, "sureButton"));
+		Assert.Equal((gold + pay).ToString(), s.gameMgr.gold.ToString());
+		StandIn.Run(0.2f);
+		Assert.False(s.gameUIMgr.tipUI.gameObject.activeSelf);
+		Assert.Equal("6570", s.gameMgr.needExp.ToString());
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void FreeExpDrainsTheBarByAdOrAtOnceForASubscriber()
+	{
+		SceneBuilder s = Game();
+		TopPanelUI top = FreeExpShown(s);
+		Click(top.adsUpBtn);
+		Click(Btn(s.gameUIMgr.uiTipPanel.transform, "PanelInfo/ADSAndDiamondButton/ADSButton"));
+		StandIn.Run(3);
+		Assert.Equal("0", s.gameMgr.needExp.ToString());
+		Click(top.upBtn);
+		Assert.Equal(13, s.gameMgr.level);
+
+		// Level 13 is no 4th level: no free EXP past the random fill.
+		s.gameMgr.addGold(s.gameMgr.needExp * 6 / 10);
+		StandIn.Run(0.3f);
+		Assert.False(top.adsUpBtn.gameObject.activeSelf);
+
+		s = TestWorld.Start();
+		StoreStandIn.SubscriptionReceipt = true;
+		StandIn.Run(0.2f);
+		Assert.True(s.gameMgr.subscriptionState);
+		top = FreeExpShown(s);
+		Click(top.adsUpBtn);
+		StandIn.Run(3);
+		Assert.Equal(new Vector3(5000, 5000, 0), s.gameUIMgr.uiTipPanel.transform.localPosition);
+		Assert.Equal("0", s.gameMgr.needExp.ToString());
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

@@ -35,7 +35,7 @@ namespace UnityEngine.Purchasing
 		// The next purchase is paid (then it resets to false); otherwise every purchase fails.
 		public static bool PayNext;
 
-		// At initialization the subscription products hold a receipt of an active, auto-renewing subscription.
+		// When initialization completes (the first frame) the subscription products hold a receipt of an active, auto-renewing subscription.
 		public static bool SubscriptionReceipt;
 
 		static StoreStandIn()
@@ -117,12 +117,28 @@ namespace UnityEngine.Purchasing
 
 	public static class UnityPurchasing
 	{
-		// Initialization always succeeds, at once.
+		// Initialization always succeeds; as in Unity IAP the store answers later (on the next frame's Update), never inside Initialize.
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			foreach (Product p in builder.products.all)
+			GameObject go = new GameObject("[UnityPurchasing]");
+			Object.DontDestroyOnLoad(go);
+			StoreInitializer initializer = go.AddComponent<StoreInitializer>();
+			initializer.m_Listener = listener;
+			initializer.m_Controller = new StoreController(listener, builder.products);
+		}
+	}
+
+	class StoreInitializer : MonoBehaviour
+	{
+		internal IStoreListener m_Listener;
+		internal IStoreController m_Controller;
+
+		void Update()
+		{
+			Destroy(gameObject);
+			foreach (Product p in m_Controller.products.all)
 				p.hasReceipt = p.definition.type == ProductType.Subscription && StoreStandIn.SubscriptionReceipt;
-			listener.OnInitialized(new StoreController(listener, builder.products));
+			m_Listener.OnInitialized(m_Controller);
 		}
 	}
 

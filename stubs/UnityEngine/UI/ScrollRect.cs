@@ -17,6 +17,7 @@ namespace UnityEngine.UI
 		ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
 		Vector2 m_NormalizedPosition = Vector2.one;
+		Vector2 m_PrevPosition;
 
 		// Unity's default scroll view holds its content at Viewport/Content.
 		public RectTransform content
@@ -46,6 +47,15 @@ namespace UnityEngine.UI
 				m_NormalizedPosition.y = value;
 				m_OnValueChanged.Invoke(m_NormalizedPosition);
 			}
+		}
+
+		// As Unity's: content moved (by a drag or by code) since the last frame raises onValueChanged.
+		void LateUpdate()
+		{
+			if (content.anchoredPosition == m_PrevPosition)
+				return;
+			m_PrevPosition = content.anchoredPosition;
+			m_OnValueChanged.Invoke(m_NormalizedPosition);
 		}
 	}
 }
