@@ -2,5 +2,5 @@
 public enum EngineType {
 	oneGear,
 	oneAtuom,
-	twoBlock
+	oneBlock
 }

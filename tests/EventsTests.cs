@@ -130,6 +130,11 @@ public class EventsTests
 
 		Btn(d, "Panel/CloseButton").onClick.Invoke();
 		Assert.False(d.gameObject.activeSelf);
+		Text money = d.transform.Find("TopPanel/MoneyInfo/Text").GetComponent<Text>();
+		string shown = money.text;
+		s.gameMgr.addGold(1000, false);
+		StandIn.Run(1.5f);
+		Assert.Equal(shown, money.text); // its loops stopped
 		Config.dashboardInfo.duration = 2;
 		StandIn.Run(2.5f);
 		Assert.Equal(0f, Config.dashboardInfo.multiple);

@@ -1,55 +1,111 @@
-// Issue 6: production lines make ice cream and earn gold.
-using System;
+// Issue 6: production lines make ice cream and earn gold (material machine, grinder, ice-cream machine,
+// sale), on the example's contact model (example/Contacts.cs).
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class LinesTests
 {
-	readonly ITestOutputHelper output;
-	public LinesTests(ITestOutputHelper o) { output = o; }
+	static Engine Line(int id)
+	{
+		return BeltScroll.getInst().GetEngine(id);
+	}
 
-	static SceneBuilder Game(int lines, int lv)
+	/// <summary>A new game with line id unlocked at level lv (line 1 is unlocked by a new game).</summary>
+	static SceneBuilder Game(int id, int lv)
 	{
 		SceneBuilder s = TestWorld.Start();
-		for (int id = 2; id <= lines; id++)
-		{
-			s.gameMgr.createEngineInfo(id).state = 2;
-		}
-		for (int id = 1; id <= lines; id++)
-		{
-			s.gameMgr.getEngineInfo(id).lv = lv;
-		}
-		s.gameMgr.maxUnlockEngineID = lines;
+		EngineInfo info = id == 1 ? s.gameMgr.getEngineInfo(1) : s.gameMgr.createEngineInfo(id);
+		info.state = 2;
+		info.lv = lv;
+		s.gameMgr.maxUnlockEngineID = id;
 		StandIn.Step();
 		return s;
 	}
 
-	[Theory]
-	[InlineData(2)]
-	[InlineData(30)]
-	[InlineData(80)]
-	public void Explore(int lv)
+	static void Finger(float x, float y, bool down = true)
 	{
-		SceneBuilder s = Game(3, lv);
-		for (int t = 0; t < 6; t++)
+		StandIn.SetMouse(new Vector3(x, y, 0), down);
+		StandIn.Step();
+	}
+
+	[Theory]
+	[InlineData(1, EngineType.oneGear)]   // cones
+	[InlineData(2, EngineType.oneAtuom)]  // two block machines
+	[InlineData(3, EngineType.oneBlock)]  // one block machine
+	public void ALineOfEachEngineTypeSellsAndEarnsItsPriceTimesTheUnitsSold(int id, EngineType type)
+	{
+		SceneBuilder s = Game(id, 30);
+		Engine line = Line(id);
+		Assert.Equal(type, line.engineType);
+
+		StandIn.Run(20);
+		Assert.True(line.sellCount > 0, "line " + id + " sold nothing");
+		Assert.Equal((line.sellPrice * line.sellCount).ToString(), s.gameMgr.gold.ToString());
+		string shown = "+$" + s.gameMgr.getUnitOnePointString(line.sellPrice);
+		Assert.Contains(line.engineUI.GetComponentsInChildren<FlyGold>(), f => f.GetComponent<Text>().text == shown);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void AContinuedGameEarnsOnLinesOneToThreeAtTheDashboardMultipleTimesTheSellScale()
+	{
+		TestWorld.Start();
+		for (int id = 1; id <= 3; id++)
 		{
-			StandIn.Run(10);
-			string line = "t=" + (t + 1) * 10 + " gold " + s.gameMgr.gold;
-			for (int id = 1; id <= 3; id++)
-			{
-				Engine e = BeltScroll.getInst().GetEngine(id);
-				line += " | " + id + ": sold " + e.sellCount + " price " + e.sellPrice + " in " + e.beltIn.itemMachines.Count + " out " + e.beltOut.itemMachines.Count;
-			}
-			output.WriteLine(line);
-			for (int id = 1; id <= 3; id++)
-			{
-				Engine e = BeltScroll.getInst().GetEngine(id);
-				string ps = "  line " + id + " y0=" + e.transform.position.y + " pieces:";
-				foreach (Mechanism m in e.beltOut.itemMachines) ps += " (" + m.transform.localPosition.x.ToString("F2") + "," + (m.transform.position.y - e.transform.position.y).ToString("F2") + ")";
-				output.WriteLine(ps);
-			}
+			EngineInfo info = id == 1 ? GameMgr.getInst().getEngineInfo(1) : GameMgr.getInst().createEngineInfo(id);
+			info.state = 2;
+			info.lv = 30;
 		}
-		output.WriteLine("errors " + StandIn.ErrorCount);
+		StandIn.Quit();
+
+		SceneBuilder s = TestWorld.Start(newSave: false);
+		StandIn.Step();
+		Assert.Equal(3, s.gameMgr.maxUnlockEngineID);
+		// The price dashboard's ad button (x2), and a sell scale of 3 as the super accelerate event sets it.
+		s.gameUIMgr.OpenDashboard(1);
+		s.gameUIMgr.uidashboard.transform.Find("Panel/Button").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(2f, Config.dashboardInfo.multiple);
+		s.beltScroll.setSellPriceScale(3f);
+		BigInteger before = s.gameMgr.gold;
+
+		StandIn.Run(20);
+		BigInteger earned = 0;
+		for (int id = 1; id <= 3; id++)
+		{
+			Assert.True(Line(id).sellCount > 0, "line " + id + " sold nothing");
+			earned += Line(id).sellPrice * 6 * Line(id).sellCount;
+		}
+		Assert.Equal((before + earned).ToString(), s.gameMgr.gold.ToString());
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void ANewGamesFirstLineHoldsItsOneItemUntilThePlayersSwipesPushItIntoTheGrinder()
+	{
+		SceneBuilder s = TestWorld.Start();
+		Engine line = Line(1);
+		StandIn.Run(10);
+		Assert.Single(line.beltIn.itemMachines);
+		Transform item = line.beltIn.itemMachines[0].transform;
+		Vector3 resting = item.position;
+		StandIn.Run(10);
+		Assert.Equal(resting, item.position);
+		Assert.Single(line.beltIn.itemMachines);
+		Assert.Equal("0", s.gameMgr.gold.ToString());
+
+		// Swipes to the right on line 1 (y -2: pixel row 440); two items make the six pieces one cone needs.
+		for (int i = 0; i < 8 && line.sellCount == 0; i++)
+		{
+			Finger(200, 440);
+			Finger(260, 440);
+			Finger(320, 440);
+			Finger(320, 440, false);
+			StandIn.Run(2);
+		}
+		Assert.Equal(1, line.sellCount);
+		Assert.Equal(line.sellPrice.ToString(), s.gameMgr.gold.ToString());
+		Assert.Equal(1, s.gameMgr.guideIndex);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

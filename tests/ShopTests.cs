@@ -41,18 +41,23 @@ public class ShopTests
 	[Fact]
 	public void DiamondBonusPackChargesAndGrantsExactlyTheRolledRewards()
 	{
-		Open(100);
-		BigInteger gold = s.gameMgr.gold, day = s.gameMgr.getOffLineGold(86400);
-		int fragments = Fragments();
-		Click(Btn(shop.BonusItemList[2]));
+		Open(160);
+		// Two packs: with the test seed their rolls hold pests, a day of earnings and profit.
+		for (int i = 1; i <= 2; i++)
+		{
+			BigInteger gold = s.gameMgr.gold, day = s.gameMgr.getOffLineGold(86400);
+			int fragments = Fragments();
+			float profit = Config.CurrentProfit;
+			Click(Btn(shop.BonusItemList[2]));
 
-		Assert.Equal(20, Config.CurrentDiamond);
-		ShopGiftAwardInfo award = Config.shopGiftAwardList;
-		int pests = s.gameMgr.awardTimes, days = (int)award.awardMoneyCount, boosts = (int)System.Math.Round(award.awardProfitCount / 0.05f);
-		Assert.Equal(3, pests + days + boosts);
-		Assert.Equal(fragments + award.awardPestCount[0] + award.awardPestCount[1] + award.awardPestCount[2], Fragments());
-		Assert.True(gold + day * days == s.gameMgr.gold);
-		Assert.Equal(award.awardProfitCount, Config.CurrentProfit, 4);
+			Assert.Equal(160 - 80 * i, Config.CurrentDiamond);
+			ShopGiftAwardInfo award = Config.shopGiftAwardList;
+			int pests = s.gameMgr.awardTimes, days = (int)award.awardMoneyCount, boosts = (int)System.Math.Round(award.awardProfitCount / 0.05f);
+			Assert.Equal(3, pests + days + boosts);
+			Assert.Equal(fragments + award.awardPestCount[0] + award.awardPestCount[1] + award.awardPestCount[2], Fragments());
+			Assert.True(gold + day * days == s.gameMgr.gold);
+			Assert.Equal(profit + award.awardProfitCount, Config.CurrentProfit, 4);
+		}
 		Assert.Equal(Vector3.zero, s.gameUIMgr.uiAwardTipPanel.transform.localPosition);
 		Assert.Equal(0, StandIn.ErrorCount);
 	}

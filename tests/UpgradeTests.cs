@@ -253,7 +253,8 @@ public class UpgradeTests
 		Assert.True(Line(2).engineUI.upBtnTr.gameObject.activeSelf);
 
 		BigInteger gold = s.gameMgr.gold;
-		StandIn.Run(12);
+		// Level 1 makes an item every 3 s and a batch of 6 fills the nozzle: the first sale comes near 19 s.
+		StandIn.Run(30);
 		Assert.True(Line(2).sellCount > 0, "line 2 sold nothing");
 		Assert.True(s.gameMgr.gold > gold);
 		Assert.Equal(0, StandIn.ErrorCount);
