@@ -124,6 +124,9 @@ public class SceneBuilder
 		ui.eventUI = Make<EventUI>("eventUI", ui.transform);
 		ui.eventUI.dasgboardButton = Make<UnityEngine.UI.Button>("dasgboardButton", ui.eventUI.transform);
 		ui.eventUI.gameObject.SetActive(true);
+		// The pest screen: its panels and reveal start hidden, the reveal's tweens are set (prefab data).
+		ui.pestUI = GameObject.Instantiate(Resources.Load<PestUI>("Prefabs/UI/PestUI"), ui.transform);
+		ui.pestUI.name = "pestUI";
 		foreach (string anim in new string[] { "DiamondAnimation", "MoneyAnimation", "profitAnimation" })
 		{
 			// Its coins carry the clips whose events fly them (prefab data).

@@ -84,8 +84,8 @@ public class LinesTests
 	public void ANewGamesFirstLineHoldsItsOneItemUntilThePlayersSwipesPushItIntoTheGrinder()
 	{
 		SceneBuilder s = TestWorld.Start();
-		Engine line = Line(1);
 		StandIn.Run(10);
+		Engine line = Line(1);
 		Assert.Single(line.beltIn.itemMachines);
 		Transform item = line.beltIn.itemMachines[0].transform;
 		Vector3 resting = item.position;

@@ -1,52 +1,78 @@
 // Issue 11: collectible pests (engineers): spawning on the lines, tapping to collect, the pest screen, offline fragments.
 using System;
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class PestsTests
 {
-	readonly ITestOutputHelper output;
-	public PestsTests(ITestOutputHelper o) { output = o; }
-
-	[Fact]
-	public void Explore()
+	/// <summary>A started game with lines 1 to 4 unlocked (line 4 makes pest 0).</summary>
+	static SceneBuilder Game()
 	{
 		SceneBuilder s = TestWorld.Start();
 		for (int id = 2; id <= 4; id++)
 			s.gameMgr.createEngineInfo(id).state = 2;
 		StandIn.Step();
-		Engine line = BeltScroll.getInst().GetEngine(4);
-		output.WriteLine("line4 " + line.transform.position + " max " + s.gameMgr.maxUnlockEngineID + " pestBtn " + s.gameUIMgr.pestUI.pestBtn.gameObject.activeSelf);
-		StandIn.Run(5);
-		output.WriteLine("items on beltIn " + line.beltIn.transform.childCount + " errors " + StandIn.ErrorCount);
-		Mechanism m = null;
-		int n = 0;
-		do { m = line.createInItemToBeltIn(line.beltIn.materialMachine.transform.position + new Vector3(0, -0.25f, 0)); n++; } while (!(m is PestItemLife));
-		PestItemLife p = (PestItemLife)m;
-		output.WriteLine("pest after " + n + " " + m.name + " " + m.tag + " id " + p.id + " pos " + m.transform.position + " sprite " + p.transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite?.name);
-		StandIn.Run(1);
-		s.mainCamera.transform.position = new Vector3(0, 7, s.mainCamera.transform.position.z);
-		StandIn.Step();
+		return s;
+	}
+
+	static Engine Line(int id) { return BeltScroll.getInst().GetEngine(id); }
+
+	static Button Btn(Transform t, string path) { return t.Find(path).GetComponent<Button>(); }
+
+	static string Txt(Transform t, string path) { return t.Find(path).GetComponent<Text>().text; }
+
+	static string Lang(int id) { return GameDataMgr.getInst().getLanguageTxt(id); }
+
+	/// <summary>Items made where the material machine makes them, until the pest; items counts those before it.</summary>
+	static PestItemLife SpawnPest(Engine line, out int items)
+	{
+		Vector3 pos = line.beltIn.materialMachine.transform.position + new Vector3(0, -0.25f, 0);
+		Mechanism m;
+		for (items = 0; !((m = line.createInItemToBeltIn(pos)) is PestItemLife); items++) { }
+		return (PestItemLife)m;
+	}
+
+	/// <summary>The player scrolls to the point and taps it.</summary>
+	static void Tap(Vector3 world)
+	{
 		Camera cam = Camera.main;
-		float upp = cam.orthographicSize * 2f / Screen.height;
-		Vector3 w = p.transform.position;
-		Vector3 sp = new Vector3((w.x - cam.transform.position.x) / upp + Screen.width * 0.5f, (w.y - cam.transform.position.y) / upp + Screen.height * 0.5f, 0);
-		output.WriteLine("screen " + Screen.width + "x" + Screen.height + " tap at " + sp + " cam " + cam.transform.position + " world " + cam.ScreenToWorldPoint(sp));
-		StandIn.SetMouse(sp, true); StandIn.Step(); StandIn.SetMouse(sp, false); StandIn.Step();
-		PestUI ui = s.gameUIMgr.pestUI;
-		Transform show = ui.transform.Find("Show");
-		output.WriteLine("frag " + s.gameMgr.getPestInfo(0).Fragment + " pest pos " + p.transform.position + " show " + show.gameObject.activeSelf + " icon " + show.Find("Icon").GetComponent<UnityEngine.UI.Image>().sprite?.name + " errs " + StandIn.ErrorCount + " cam " + cam.transform.position);
-		for (int i = 0; i < 8; i++) { StandIn.Run(0.5f); output.WriteLine(i + " show " + show.gameObject.activeSelf + " pos " + show.localPosition + " scale " + show.localScale + " bg rot " + show.Find("bg").localEulerAngles + " iconscale " + show.Find("Icon").localScale); }
-		foreach (string nm in new[] { "TopPanel", "bg", "FirstPanel", "secondPanel", "ThirdPanel", "Show" }) output.WriteLine(nm + " " + ui.transform.Find(nm).gameObject.activeSelf);
-		ui.pestBtn.onClick.Invoke();
+		cam.transform.position = new Vector3(0, world.y, cam.transform.position.z);
 		StandIn.Step();
-		output.WriteLine("items " + ui.items.Length + " item0 icon " + ui.items[0].Icon.gameObject.activeSelf + " exp " + ui.items[0].Experience.text + " item1 locked " + ui.items[1].unlockIcon.gameObject.activeSelf + " pos1 " + ui.items[4].transform.localPosition + " parent " + ui.items[4].transform.parent.name);
-		ui.items[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		Transform sec = ui.transform.Find("secondPanel");
-		output.WriteLine("second " + sec.gameObject.activeSelf + " name " + sec.Find("name").GetComponent<UnityEngine.UI.Text>().text + " price " + sec.Find("price").GetComponent<UnityEngine.UI.Text>().text + " lvl " + sec.Find("level").GetComponent<UnityEngine.UI.Text>().text + " exp " + sec.Find("experience").GetComponent<UnityEngine.UI.Text>().text + " interact " + sec.Find("levelUp").GetComponent<UnityEngine.UI.Button>().interactable);
-		output.WriteLine("price line4 before " + line.sellPrice + " line1 " + BeltScroll.getInst().GetEngine(1).sellPrice);
-		sec.Find("levelUp").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-		output.WriteLine("after lvup lvl " + s.gameMgr.getPestInfo(0).level + " frag " + s.gameMgr.getPestInfo(0).Fragment + " earn " + s.gameMgr.getPestInfo(0).earnings + " price " + sec.Find("price").GetComponent<UnityEngine.UI.Text>().text + " line4 " + line.sellPrice + " line1 " + BeltScroll.getInst().GetEngine(1).sellPrice + " errs " + StandIn.ErrorCount);
+		float unitsPerPixel = cam.orthographicSize * 2f / Screen.height;
+		Vector3 screen = new Vector3(Screen.width * 0.5f + (world.x - cam.transform.position.x) / unitsPerPixel, Screen.height * 0.5f, 0);
+		StandIn.SetMouse(screen, true);
+		StandIn.Step();
+		StandIn.SetMouse(screen, false);
+		StandIn.Step();
+	}
+
+	[Fact]
+	public void TapOnASpawnedPestAddsAFragmentToItsPestAndShowsTheReveal()
+	{
+		SceneBuilder s = Game();
+		Engine line = Line(4);
+		int items;
+		PestItemLife pest = SpawnPest(line, out items);
+		Assert.Equal(80, items);
+		Assert.Equal("Pest", pest.tag);
+		Assert.Equal(0, pest.id);
+		Assert.Equal("quality_1", pest.transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name);
+		StandIn.Run(1);
+
+		Tap(pest.transform.position);
+		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
+		Assert.DoesNotContain(pest, line.beltIn.itemMachines);
+		Assert.Equal(10000f, pest.transform.position.x);
+		Transform show = s.gameUIMgr.pestUI.transform.Find("Show");
+		Assert.True(show.gameObject.activeSelf);
+		Assert.Equal("quality_1", show.Find("Icon").GetComponent<Image>().sprite.name);
+		StandIn.Run(1.5f);
+		Assert.True(show.gameObject.activeSelf);
+		StandIn.Run(1.5f);
+		Assert.False(show.gameObject.activeSelf);
+		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

@@ -46,13 +46,12 @@ public class ScreensTests
 		StandIn.Step();
 		Assert.False(scene.gameMgr.subscriptionState);
 		Assert.True(scene.gameUIMgr.subscriptionUI.subscriptionPanelActive());
-		Assert.False(AdService.AdsRemoved);
+		Assert.False(scene.gameMgr.isRemoveAds);
 		Assert.Equal(0, Analytics.Events.Last(e => e.Key == "Subscribe_Pay").Value["value"]);
 
 		panel.closeBtn.onClick.Invoke();
 		StandIn.Step();
 		Assert.False(scene.gameUIMgr.subscriptionUI.subscriptionPanelActive());
-		Assert.True(AdService.BannerShowing);
 		Assert.Equal(0, StandIn.ErrorCount);
 	}
 

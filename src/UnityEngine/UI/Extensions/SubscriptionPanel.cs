@@ -59,8 +59,8 @@ namespace UnityEngine.UI.Extensions
                 buyBtn.transform.Find("buyText2").GetComponent<Text>().text = "$7.99 per months";
             }
 
-            // The banner is hidden while the panel is shown; OnDisable restores it.
-            PlatformHelper.getInst().showBanner(false);
+            // Ads are removed while the panel is shown; OnDisable restores the banner.
+            SDKSupervisorDemo._ins.RemoveADS();
         }
 
         public override void OnDisable()
