@@ -92,9 +92,9 @@ public class PestItemLife : Mechanism {
     public void CloseItem()
     {
         isCount = false;
-        // Only an active pest is pooled and removed from its belt, so a second call on an inactive
-        // one does nothing.
-        if (gameObject.activeSelf)
+        // Only a pest in use is pooled and removed from its belt (pooled pests stay active), so a
+        // second call does nothing.
+        if (isUse)
         {
             isUse = false;
             MyPool.getInst().addPoolItem(prefabName, this, 1);

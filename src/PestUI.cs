@@ -105,6 +105,7 @@ public class PestUI : MonoBehaviour
         // Listeners are registered here only; a second Init call would register each handler
         // twice.
         AddListener();
+        secondPanel.GetComponent<PestIntroduceUI>().Init();
         creatOutLinePriceItem();
 
 
@@ -437,7 +438,6 @@ public class PestUI : MonoBehaviour
         }
         secondPanel.gameObject.SetActive(true);
         PestIntroduceUI pestsecond = secondPanel.GetComponent<PestIntroduceUI>();
-        pestsecond.Init();
         pestsecond.Open(id);
     }
 

@@ -75,4 +75,35 @@ public class PestsTests
 		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
 		Assert.Equal(0, StandIn.ErrorCount);
 	}
+
+	[Fact]
+	public void ProbeX()
+	{
+		SceneBuilder s = Game();
+		Engine line = Line(4);
+		int items;
+		int before = line.beltIn.transform.childCount;
+		PestItemLife pest = SpawnPest(line, out items);
+		Console.WriteLine("children before " + before + " after " + line.beltIn.transform.childCount + " machines " + line.beltIn.itemMachines.Count);
+		foreach (Transform c in line.beltIn.transform) Console.WriteLine("  " + c.name + " " + c.position + " inList " + line.beltIn.itemMachines.Contains(c.GetComponent<Mechanism>()));
+		Transform leaked = null;
+		foreach (Transform c in line.beltIn.transform) if (c.GetComponent<Mechanism>() != null && !line.beltIn.itemMachines.Contains(c.GetComponent<Mechanism>()) && c.GetComponent<Collider2D>() != null) leaked = c;
+		for (int k = 0; k < 10; k++) { StandIn.Run(2.05f); Console.WriteLine("leaked " + leaked.position + " parent " + leaked.parent.name + " errs " + StandIn.ErrorCount); }
+		Console.WriteLine("fading: scale " + pest.transform.localScale);
+		Tap(pest.transform.position);
+		Console.WriteLine("frag " + s.gameMgr.getPestInfo(0).Fragment + " pos " + pest.transform.position);
+		StandIn.Run(3);
+		var pools = (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Mechanism>>)typeof(MyPool).GetField("pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MyPool.getInst());
+		Console.WriteLine("pest pool count " + pools["LitlePest1"].Count + " errs " + StandIn.ErrorCount);
+		// double listeners
+		PestUI ui = s.gameUIMgr.pestUI;
+		s.gameMgr.getPestInfo(0).Fragment = 31;
+		ui.pestBtn.onClick.Invoke();
+		ui.items[0].GetComponent<Button>().onClick.Invoke();
+		Transform second = ui.transform.Find("secondPanel");
+		Btn(second, "exit").onClick.Invoke();
+		ui.items[0].GetComponent<Button>().onClick.Invoke();
+		Btn(second, "levelUp").onClick.Invoke();
+		Console.WriteLine("one click: level " + s.gameMgr.getPestInfo(0).level + " frag " + s.gameMgr.getPestInfo(0).Fragment + " errs " + StandIn.ErrorCount);
+	}
 }
