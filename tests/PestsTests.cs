@@ -77,33 +77,242 @@ public class PestsTests
 	}
 
 	[Fact]
-	public void ProbeX()
+	public void AnUncollectedPestFadesAfter20SecondsAndOneAtTheLineEndIsClosed()
 	{
 		SceneBuilder s = Game();
 		Engine line = Line(4);
 		int items;
-		int before = line.beltIn.transform.childCount;
 		PestItemLife pest = SpawnPest(line, out items);
-		Console.WriteLine("children before " + before + " after " + line.beltIn.transform.childCount + " machines " + line.beltIn.itemMachines.Count);
-		foreach (Transform c in line.beltIn.transform) Console.WriteLine("  " + c.name + " " + c.position + " inList " + line.beltIn.itemMachines.Contains(c.GetComponent<Mechanism>()));
-		Transform leaked = null;
-		foreach (Transform c in line.beltIn.transform) if (c.GetComponent<Mechanism>() != null && !line.beltIn.itemMachines.Contains(c.GetComponent<Mechanism>()) && c.GetComponent<Collider2D>() != null) leaked = c;
-		for (int k = 0; k < 10; k++) { StandIn.Run(2.05f); Console.WriteLine("leaked " + leaked.position + " parent " + leaked.parent.name + " errs " + StandIn.ErrorCount); }
-		Console.WriteLine("fading: scale " + pest.transform.localScale);
+		SpriteRenderer sprite = pest.transform.Find("Sprite").GetComponent<SpriteRenderer>();
+		StandIn.Run(19.5f);
+		Assert.Equal(1f, pest.transform.localScale.x);
+		StandIn.Run(1.5f);
+		Assert.InRange(sprite.color.a, 0.01f, 0.99f);
+		Assert.InRange(pest.transform.localScale.x, 0.01f, 0.99f);
+		StandIn.Run(1.5f);
+		Assert.DoesNotContain(pest, line.beltIn.itemMachines);
+		Assert.Equal(10000f, pest.transform.position.x);
+		Assert.Equal(0, s.gameMgr.getPestInfo(0).Fragment);
+
+		// The next pest is the pooled one, whole again; pushed along (by the items behind it) to the line's end, it
+		// touches CheckPest and is closed.
+		PestItemLife next = SpawnPest(line, out items);
+		Assert.Same(pest, next);
+		Assert.Equal(1f, next.transform.localScale.x);
+		Assert.True(sprite.color.a >= 1);
+		StandIn.Run(0.5f);
+		Assert.Contains(next, line.beltIn.itemMachines);
+		next.transform.localPosition = new Vector3(3.7f, next.transform.localPosition.y, 0);
+		StandIn.Run(0.2f);
+		Assert.DoesNotContain(next, line.beltIn.itemMachines);
+		Assert.Equal(10000f, next.transform.position.x);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void APestTappedWhileItFadesGoesBackToThePoolOnce()
+	{
+		SceneBuilder s = Game();
+		Engine line = Line(4);
+		int items;
+		PestItemLife pest = SpawnPest(line, out items);
+		StandIn.Run(21);
 		Tap(pest.transform.position);
-		Console.WriteLine("frag " + s.gameMgr.getPestInfo(0).Fragment + " pos " + pest.transform.position);
-		StandIn.Run(3);
-		var pools = (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Mechanism>>)typeof(MyPool).GetField("pools", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MyPool.getInst());
-		Console.WriteLine("pest pool count " + pools["LitlePest1"].Count + " errs " + StandIn.ErrorCount);
-		// double listeners
+		StandIn.Run(2.5f);
+		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
+
+		// Pooled once, it makes one of the next two pests, not both.
+		PestItemLife a = SpawnPest(line, out items), b = SpawnPest(line, out items);
+		Assert.Same(pest, a);
+		Assert.NotSame(a, b);
+		Assert.Contains(a, line.beltIn.itemMachines);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void PestLevelUpSpendsItsFragmentsAndRaisesEveryUnlockedLinesPrice()
+	{
+		SceneBuilder s = Game();
+		PestInfo info = s.gameMgr.getPestInfo(0);
+		info.Fragment = 31;
 		PestUI ui = s.gameUIMgr.pestUI;
-		s.gameMgr.getPestInfo(0).Fragment = 31;
+		Transform first = ui.transform.Find("FirstPanel"), second = ui.transform.Find("secondPanel");
+		Assert.True(ui.pestBtn.gameObject.activeSelf);
 		ui.pestBtn.onClick.Invoke();
+		Assert.True(first.gameObject.activeSelf);
+		Assert.False(ui.transform.Find("ThirdPanel").gameObject.activeSelf);
+		Assert.Equal("31/1", ui.items[0].Experience.text);
+		Assert.True(ui.items[0].Icon.gameObject.activeSelf);
+		Assert.True(ui.items[1].unlockIcon.gameObject.activeSelf);
+
 		ui.items[0].GetComponent<Button>().onClick.Invoke();
-		Transform second = ui.transform.Find("secondPanel");
+		Assert.True(second.gameObject.activeSelf);
+		Assert.Equal(Lang(89), Txt(second, "name"));
+		Assert.Equal(Lang(101), Txt(second, "introduce"));
+		Assert.Equal(Lang(113), Txt(second, "introducePlane"));
+		Assert.Equal("lv0", Txt(second, "level"));
+		BigInteger price4 = Line(4).sellPrice, price2 = Line(2).sellPrice;
+		Btn(second, "levelUp").onClick.Invoke();
+		Assert.Equal(1, info.level);
+		Assert.Equal(30, info.Fragment);
+		Assert.Equal("lv1", Txt(second, "level"));
+		Assert.Equal("30/10", Txt(second, "experience"));
+		Assert.Equal(Lang(59) + "+1%", Txt(second, "price"));
+		Assert.True(Line(4).sellPrice == price4 * 101 / 100);
+		Assert.True(Line(2).sellPrice == price2 * 101 / 100);
+
+		// Closing returns to the grid with the new count; opened again, one click is still one level.
 		Btn(second, "exit").onClick.Invoke();
+		Assert.False(second.gameObject.activeSelf);
+		Assert.Equal("30/10", ui.items[0].Experience.text);
 		ui.items[0].GetComponent<Button>().onClick.Invoke();
 		Btn(second, "levelUp").onClick.Invoke();
-		Console.WriteLine("one click: level " + s.gameMgr.getPestInfo(0).level + " frag " + s.gameMgr.getPestInfo(0).Fragment + " errs " + StandIn.ErrorCount);
+		Assert.Equal(2, info.level);
+		Assert.Equal(20, info.Fragment);
+		Assert.Equal(0.03f, info.earnings, 5);
+
+		Btn(first, "exit").onClick.Invoke();
+		Assert.False(first.gameObject.activeSelf);
+		Assert.False(ui.transform.Find("TopPanel").gameObject.activeSelf);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void LockedTilesStayShutAndTooFewFragmentsOrTheTopLevelCannotLevelUp()
+	{
+		SceneBuilder s = Game();
+		PestInfo info = s.gameMgr.getPestInfo(0), top = s.gameMgr.getPestInfo(2);
+		info.level = 1;
+		info.Fragment = 9;
+		top.level = 10;
+		top.Fragment = 500;
+		PestUI ui = s.gameUIMgr.pestUI;
+		Transform second = ui.transform.Find("secondPanel");
+		ui.pestBtn.onClick.Invoke();
+
+		// Neither a fragment nor a level: the tile is locked.
+		ui.items[1].GetComponent<Button>().onClick.Invoke();
+		Assert.False(second.gameObject.activeSelf);
+
+		// 9 of 10: the button is off, and a click anyway does nothing.
+		ui.items[0].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("9/10", Txt(second, "experience"));
+		Assert.False(Btn(second, "levelUp").interactable);
+		Assert.Equal(Lang(2), Txt(second, "levelUp"));
+		BigInteger price = Line(4).sellPrice;
+		Btn(second, "levelUp").onClick.Invoke();
+		Assert.Equal(1, info.level);
+		Assert.Equal(9, info.Fragment);
+		Assert.True(Line(4).sellPrice == price);
+
+		// Level 10 is the top: the tile shows the max text and no fragments are spent.
+		ui.items[2].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(Lang(4) + "/" + Lang(4), Txt(second, "experience"));
+		Assert.False(Btn(second, "levelUp").interactable);
+		s.gameMgr.lvUp(2);
+		Assert.Equal(10, top.level);
+		Assert.Equal(500, top.Fragment);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	/// <summary>The game, with pest 3 owned, saved and started again as if the player left hours ago.</summary>
+	static SceneBuilder ComeBackAfter(SceneBuilder s, double hours)
+	{
+		StandIn.Quit();
+		string path = Path.Combine(Application.persistentDataPath, "AAAA");
+		BinarySaver saver = new BinarySaver();
+		Archive archive = saver.DeserializeObject(path);
+		archive.lastOffLineTime = DateTime.Now.Ticks - TimeSpan.FromHours(hours).Ticks;
+		saver.SerializeObject(archive, path);
+		s = TestWorld.Start(newSave: false);
+		StandIn.Step();
+		return s;
+	}
+
+	[Fact]
+	public void OfflineFragmentsWaitInTheThirdPanelAndDoubleCollectAddsThemTwice()
+	{
+		SceneBuilder s = Game();
+		s.gameMgr.getPestInfo(3).Fragment = 1;
+		s = ComeBackAfter(s, 10);
+		PestInfo info = s.gameMgr.getPestInfo(3);
+		int waiting = info.tempFragment;
+		// 10 hours: five two-hour spans, times 0.5 to 1.5, all to the one owned pest.
+		Assert.InRange(waiting, 2, 7);
+		Assert.Equal(1, info.Fragment);
+
+		PestUI ui = s.gameUIMgr.pestUI;
+		Transform third = ui.transform.Find("ThirdPanel");
+		ui.pestBtn.onClick.Invoke();
+		Assert.True(third.gameObject.activeSelf);
+		PestOutLinePriceUI row = ui.outItem[0];
+		Assert.True(row.gameObject.activeSelf);
+		Assert.False(ui.outItem[1].gameObject.activeSelf);
+		Assert.Equal("x" + waiting, row.count.text);
+		Assert.Equal(Lang(92), row.pestName.text);
+		Assert.Equal("quality_4", row.icon.sprite.name);
+
+		Btn(third, "doubleCollectBtn").onClick.Invoke();
+		Assert.Equal(1 + 2 * waiting, info.Fragment);
+		Assert.Equal(0, info.tempFragment);
+		Assert.False(third.gameObject.activeSelf);
+		Assert.False(row.gameObject.activeSelf);
+		Assert.Equal((1 + 2 * waiting) + "/1", ui.items[3].Experience.text);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void WithoutAReadyAdTheLoadingPanelDoublesAndSavingDropsUncollectedFragments()
+	{
+		SceneBuilder s = Game();
+		s.gameMgr.getPestInfo(3).Fragment = 1;
+		s = ComeBackAfter(s, 10);
+		PestInfo info = s.gameMgr.getPestInfo(3);
+		int waiting = info.tempFragment;
+		PestUI ui = s.gameUIMgr.pestUI;
+		Transform third = ui.transform.Find("ThirdPanel");
+		ui.pestBtn.onClick.Invoke();
+
+		SimpleADS.AdService.Available = false;
+		Btn(third, "doubleCollectBtn").onClick.Invoke();
+		Assert.True(s.gameUIMgr.loadingAdsPanel.gameObject.activeSelf);
+		Assert.Equal(1, info.Fragment);
+		SimpleADS.AdService.Available = true;
+		StandIn.Run(1.5f);
+		Assert.False(s.gameUIMgr.loadingAdsPanel.gameObject.activeSelf);
+		Assert.Equal(1 + 2 * waiting, info.Fragment);
+		Assert.False(third.gameObject.activeSelf);
+
+		// Away again, the new fragments are left uncollected: the save drops them.
+		s = ComeBackAfter(s, 10);
+		Assert.True(s.gameMgr.getPestInfo(3).tempFragment > 0);
+		s = ComeBackAfter(s, 0);
+		Assert.Equal(0, s.gameMgr.getPestInfo(3).tempFragment);
+		Assert.Equal(1 + 2 * waiting, s.gameMgr.getPestInfo(3).Fragment);
+		s.gameUIMgr.pestUI.pestBtn.onClick.Invoke();
+		Assert.False(s.gameUIMgr.pestUI.transform.Find("ThirdPanel").gameObject.activeSelf);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
+	[Fact]
+	public void ShopPackFragmentsGoToAnUnlockedPestOrToPestZeroWhenNoneIs()
+	{
+		SceneBuilder s = Game();
+		GameMgr g = s.gameMgr;
+		g.awardTimes = 0;
+		// A day: twelve two-hour spans, times 0.5 to 1.5; no pest owned, so pest 0 gets them.
+		int n = g.SetOutLineFragment(86400);
+		Assert.InRange(n, 6, 18);
+		Assert.Equal(0, g.randomNum[0]);
+		Assert.Equal(n, g.getPestInfo(0).Fragment);
+
+		// With only pest 5 owned, it gets them; under two hours still gives one.
+		g.getPestInfo(0).Fragment = 0;
+		g.getPestInfo(5).level = 1;
+		g.awardTimes = 1;
+		Assert.Equal(1, g.SetOutLineFragment(3600));
+		Assert.Equal(5, g.randomNum[1]);
+		Assert.Equal(1, g.getPestInfo(5).Fragment);
+		Assert.Equal(0, g.getPestInfo(0).Fragment);
 	}
 }
