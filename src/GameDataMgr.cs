@@ -1,6 +1,6 @@
 // Reads the game's tables from Resources/Config: the level table, the number suffixes and the texts.
 using System.Collections.Generic;
-using System.Text.Json;
+using SimpleJson;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,7 +9,7 @@ public class GameDataMgr {
 
 	public LevelData levelData = new LevelData();
 	public UnitData unitData = new UnitData();
-	private Dictionary<string, string> languageDic;
+	private JsonObject languageDic;
 
 	public static GameDataMgr getInst() {
 		if (inst == null) {
@@ -35,12 +35,13 @@ public class GameDataMgr {
 			info.expUnit = int.Parse(cols[3]);
 			levelData.allData.Add(info);
 		}
-		unitData.unitAllData = JsonSerializer.Deserialize<List<string>>(Resources.Load<TextAsset>("Config/unitData").text);
-		languageDic = JsonSerializer.Deserialize<Dictionary<string, string>>(Resources.Load<TextAsset>("Config/languageData").text);
+		JsonArray units = SimpleJson.SimpleJson.DeserializeObject(Resources.Load<TextAsset>("Config/unitData").text) as JsonArray;
+		unitData.unitAllData = units.ConvertAll(unit => (string)unit);
+		languageDic = SimpleJson.SimpleJson.DeserializeObject(Resources.Load<TextAsset>("Config/languageData").text) as JsonObject;
 	}
 
 	public string getLanguageTxt(int id) {
-		return languageDic[id.ToString()];
+		return languageDic.GetString(id.ToString());
 	}
 
 	public void setLanguageTxt(Text text, int id) {
