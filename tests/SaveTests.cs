@@ -178,9 +178,18 @@ public class SaveTests
 		Assert.Single(secret);
 		Assert.False(scene.gameUIMgr.tipUI.gameObject.activeSelf);
 
-		secret[0].clickBtn(0);   // agree
+		secret[0].transform.Find("startUI/askbg/agreeBtn").GetComponent<Button>().onClick.Invoke();
 		Assert.True(scene.gameUIMgr.tipUI.gameObject.activeSelf);
 		Assert.True(scene.gameMgr.secretAgree);
+
+		// The consent is saved: the next start shows the tip and no dialog.
+		StandIn.Step();
+		StandIn.Quit();
+		scene = ComeBackAfter(TimeSpan.FromHours(2));
+		scene.platformHelper.euVersion = true;
+		StandIn.Run(0.5f);
+		Assert.Empty(scene.gameUIMgr.GetComponentsInChildren<SecretUI>(true));
+		Assert.True(scene.gameUIMgr.tipUI.gameObject.activeSelf);
 	}
 
 	[Fact]

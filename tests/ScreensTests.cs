@@ -139,7 +139,7 @@ public class ScreensTests
 		StandIn.Step();
 		SecretUI secret = Find<SecretUI>(ui);
 		Assert.True(secret.startUI.activeSelf && !secret.dataMgrUI.activeSelf);
-		secret.clickBtn(0);
+		Click(secret, "startUI/askbg/agreeBtn");
 		StandIn.Step();
 		Assert.True(scene.gameMgr.secretAgree);
 		Assert.Null(Find<SecretUI>(ui));
@@ -160,40 +160,51 @@ public class ScreensTests
 	}
 
 	[Fact]
-	public void SecretUIAgreeRunsTheStoredActionOnceAndEachButtonDoesItsPart()
+	public void ThePrivacyScreenFromSettingsAnswersEachOfItsButtons()
 	{
 		SceneBuilder scene = TestWorld.Start();
 		StandIn.Run(1);
-		scene.gameUIMgr.openSecret(false);
+		GameUIMgr ui = scene.gameUIMgr;
+		Click(ui.uiTopPanel.setBtn);
 		StandIn.Step();
-		SecretUI secret = Find<SecretUI>(scene.gameUIMgr);
-		int runs = 0;
-		secret.showStart(() => runs++);
+		SetUI set = Find<SetUI>(ui);
+		Click(set, "secretBtn");
+		StandIn.Step();
+		SecretUI secret = Find<SecretUI>(ui);
 		Transform ask = secret.startUI.transform.Find("askbg");
-		secret.clickBtn(1);
+		Click(secret, "startUI/askbg/switchBtn");
+		Assert.False(ask.Find("msg1").gameObject.activeSelf);
+		Assert.True(ask.Find("msg2").gameObject.activeSelf);
+		Click(secret, "startUI/askbg/refuseBtn");
 		Assert.False(ask.gameObject.activeSelf);
 		Assert.True(secret.startUI.transform.Find("reAskbg").gameObject.activeSelf);
-		bool msg1 = ask.Find("msg1").gameObject.activeSelf;
-		secret.clickBtn(8);
-		Assert.Equal(!msg1, ask.Find("msg1").gameObject.activeSelf);
-		Assert.Equal(msg1, ask.Find("msg2").gameObject.activeSelf);
+		Assert.False(scene.gameMgr.secretAgree);
+		Click(secret, "startUI/reAskbg/agreeBtn");
+		StandIn.Step();
+		Assert.True(scene.gameMgr.secretAgree);
+		Assert.Null(Find<SecretUI>(ui));
 
-		secret.clickBtn(2);
-		Assert.Equal(1, runs);
-		Assert.False(secret.gameObject.activeSelf);
-
-		secret.showDataMgr();
-		secret.gameObject.SetActive(true);
-		secret.clickBtn(5);
+		Click(set, "secretBtn");
+		StandIn.Step();
+		secret = Find<SecretUI>(ui);
+		Click(secret, "startUI/askbg/dataMgrBtn");
+		Assert.True(!secret.startUI.activeSelf && secret.dataMgrUI.activeSelf);
+		Click(secret, "dataMgrUI/btnbg/collectBtn");
 		Assert.True(secret.dataMgrUI.transform.Find("collectMsg").gameObject.activeSelf);
-		secret.clickBtn(7);
+		Assert.False(secret.dataMgrUI.transform.Find("btnbg").gameObject.activeSelf);
+		Click(secret, "dataMgrUI/collectMsg/continueBtn");
 		Assert.False(secret.gameObject.activeSelf);
-		Assert.Equal(1, runs);
+		Assert.False(StandIn.QuitRequested);
 
+		Click(set, "secretBtn");
+		StandIn.Step();
+		secret = ui.GetComponentsInChildren<SecretUI>(true).Last();
+		Click(secret, "startUI/askbg/dataMgrBtn");
 		PlayerPrefs.SetInt("languageID", 1);
-		secret.clickBtn(4);
+		Click(secret, "dataMgrUI/btnbg/clearBtn");
 		Assert.False(PlayerPrefs.HasKey("languageID"));
 		Assert.True(StandIn.QuitRequested);
+		Assert.Equal(0, StandIn.ErrorCount);
 	}
 
 	// First sale, then the line level button opens the panel: guide steps 1 and 2 done.

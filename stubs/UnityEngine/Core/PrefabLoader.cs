@@ -18,6 +18,7 @@ namespace UnityEngine
 		{
 			public Component Target;
 			public JsonElement Fields;
+			public bool Click;
 		}
 
 		internal static GameObject Build(string path, string json, Action<GameObject> register)
@@ -30,6 +31,11 @@ namespace UnityEngine
 				register(root);
 				foreach (PendingFields p in pending)
 				{
+					if (p.Click)
+					{
+						BindClick((UI.Button)p.Target, p.Fields, path);
+						continue;
+					}
 					foreach (JsonProperty field in p.Fields.EnumerateObject())
 						SetMember(p.Target, field.Name, field.Value, root, path);
 				}
@@ -75,6 +81,8 @@ namespace UnityEngine
 					JsonElement fields;
 					if (c.TryGetProperty("fields", out fields))
 						pending.Add(new PendingFields { Target = component, Fields = fields });
+					if (c.TryGetProperty("onClick", out fields))
+						pending.Add(new PendingFields { Target = component, Fields = fields, Click = true });
 				}
 			}
 			if (node.TryGetProperty("children", out v))
@@ -83,6 +91,26 @@ namespace UnityEngine
 					BuildNode(child, go, "GameObject", pending, path);
 			}
 			return go;
+		}
+
+		// An editor-bound click: {"method": name, "arg": int (optional)} on the first component up the parents that has the public method.
+		static void BindClick(UI.Button button, JsonElement click, string path)
+		{
+			string method = click.GetProperty("method").GetString();
+			JsonElement v;
+			int[] argument = click.TryGetProperty("arg", out v) ? new[] { v.GetInt32() } : new int[0];
+			for (Transform t = button.m_GameObject.m_Transform; t != null; t = t.m_Parent)
+			{
+				foreach (Component c in t.m_GameObject.m_Components)
+				{
+					if (c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public) != null)
+					{
+						button.onClick.AddPersistentListener(c, method, argument);
+						return;
+					}
+				}
+			}
+			throw new InvalidDataException("Prefab " + path + ": no component above " + button.name + " has " + method);
 		}
 
 		static AnimationClip ReadClip(JsonElement c)
