@@ -1,18 +1,19 @@
-// Base of the popup windows: keeps GameUIMgr.openWindowCount and plays the open animation.
+// Base of the popup windows: keeps GameUIMgr.openWindowCount and plays the open animation. The
+// line level-up panel is not counted: it is the guide's own stage for steps 6 and 7.
 using DG.Tweening;
 using UnityEngine;
 
 public class BaseUI : MonoBehaviour {
 
 	public virtual void OnEnable() {
-		if (GameUIMgr.getInst()) {
+		if (GameUIMgr.getInst() && !(this is BeltLevelUpUI)) {
 			GameUIMgr.getInst().openWindowCount++;
 		}
 	}
 
 	// A guide pointer built hidden behind an open window is shown once the last window closes.
 	public virtual void OnDisable() {
-		if (GameUIMgr.getInst() && GameUIMgr.getInst().openWindowCount > 0) {
+		if (GameUIMgr.getInst() && !(this is BeltLevelUpUI) && GameUIMgr.getInst().openWindowCount > 0) {
 			GameUIMgr.getInst().openWindowCount--;
 			if (GameUIMgr.getInst().openWindowCount == 0 && GameUIMgr.getInst().guide.isGuiding()) {
 				GameUIMgr.getInst().guide.showHide(true);

@@ -238,10 +238,14 @@ public class ScreensTests
 		StandIn.Run(1);
 		GameMgr gm = scene.gameMgr;
 		GameUIMgr ui = scene.gameUIMgr;
+		System.Func<Transform> pointer = () => (Transform)typeof(Guide).GetField("guideClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui.guide);
 		GuideToStepTwo(scene, Find<Engine>(scene.beltScroll));
 		StandIn.Run(1);
 		Click(ui.beltLevelUpUI, "bg/upButton");
 		Assert.Equal(6, gm.guideIndex);
+		// Step 7 points at the panel's close button, shown while the panel is open.
+		Assert.True(pointer().gameObject.activeInHierarchy);
+		Assert.Equal(ui.beltLevelUpUI.transform, pointer().parent);
 		Click(ui.beltLevelUpUI, "bg/closeButton");
 		Assert.Equal(7, gm.guideIndex);
 
@@ -249,19 +253,20 @@ public class ScreensTests
 		{
 			gm.addGold(gm.needExp);
 			StandIn.Run(0.5f);
+			if (gm.level == 1)
+				Assert.True(pointer().gameObject.activeInHierarchy && pointer().parent == ui.uiTopPanel.transform);
 			Click(ui.uiTopPanel.upBtn);
 			StandIn.Run(0.5f);
 			if (gm.level == 2)
 				Assert.Equal(3, gm.guideIndex);
 		}
 		// The line 2 pointer is built behind the open level-up tip and shows once the tip closes.
-		Transform pointer = (Transform)typeof(Guide).GetField("guideClone", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui.guide);
 		Assert.True(ui.guide.isGuiding() && ui.openWindowCount > 0);
-		Assert.False(pointer.gameObject.activeSelf);
+		Assert.False(pointer().gameObject.activeSelf);
 		Click(ui.tipUI, "tip/sureButton");
 		StandIn.Run(1);
 		Assert.Equal(0, ui.openWindowCount);
-		Assert.True(pointer.gameObject.activeSelf);
+		Assert.True(pointer().gameObject.activeSelf);
 
 		gm.addGold(1000);
 		Click(Find<BeltUnLockUI>(scene.beltScroll), "moneyBtn");
