@@ -123,6 +123,8 @@ public class SceneBuilder
 		// The dashboard button starts hidden; EventUI shows it.
 		ui.eventUI = Make<EventUI>("eventUI", ui.transform);
 		ui.eventUI.dasgboardButton = Make<UnityEngine.UI.Button>("dasgboardButton", ui.eventUI.transform);
+		// Of the gauge's two windows the boost one (Window2) starts hidden; EventUI switches them.
+		ui.eventUI.transform.Find("Dashboard/Window2").gameObject.SetActive(false);
 		ui.eventUI.gameObject.SetActive(true);
 		// The pest screen: its panels and reveal start hidden, the reveal's tweens are set (prefab data).
 		ui.pestUI = GameObject.Instantiate(Resources.Load<PestUI>("Prefabs/UI/PestUI"), ui.transform);

@@ -596,20 +596,30 @@ public class EventUI : MonoBehaviour
 
     public void updateUI()
     {
-        
+        // With no x2 boost running the offer comes back; a first press grants 300 s, 5 minutes.
+        if (GameMgr.getInst().getEventBuffByType(gameEventType.ads) == null)
+        {
+            eventBtnAds.gameObject.SetActive(true);
+            eventBtnAds.updateUI(5);
+        }
+        setEventAdsBtnInteractable(PlatformHelper.getInst().jhIsReady(2));
     }
 
     void setEventAdsBtnInteractable(bool b)
     {
+        eventBtnAds.GetComponent<Button>().interactable = b;
     }
 
     public void delayShowEventBtnAds(float delayTime, int times)
     {
+        StartCoroutine(startDelayShowEventBtnAds(delayTime, times));
     }
 
     public IEnumerator startDelayShowEventBtnAds(float delayTime, int times)
     {
         yield return new WaitForSeconds(delayTime);
+        eventBtnAds.gameObject.SetActive(true);
+        eventBtnAds.updateUI(times);
     }
 
     private void loadIcon(gameEventType type)

@@ -418,6 +418,7 @@ public class ShopItem : MonoBehaviour
                     Config.CurrentDiamond -= (int)itemInfo.Cost;
                     // Profit boost is additive to CurrentProfit and permanent.
                     Config.CurrentProfit = Config.CurrentProfit + itemInfo.AcqureProfitNum;
+                    BeltScroll.getInst().updateAllEngineSellPrice();
 
                     if (ItemID == 3)
                         Config.isBuyBoostProfit1 = true;
@@ -563,6 +564,7 @@ public class ShopItem : MonoBehaviour
             else if (Config.BonusWeightInfo[num].Type.Equals("Boost"))
             {
                 Config.CurrentProfit += Config.BonusWeightInfo[num].AcquireCount;
+                BeltScroll.getInst().updateAllEngineSellPrice();
                 Config.shopGiftAwardList.awardProfitCount += Config.BonusWeightInfo[num].AcquireCount;
             }
 

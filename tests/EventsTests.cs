@@ -106,6 +106,8 @@ public class EventsTests
 		StandIn.Run(1.1f);
 		Assert.True(ev.dasgboardButton.gameObject.activeSelf);
 		BigInteger plain = Sale(s);
+		GameObject window1 = ev.transform.Find("Dashboard/Window1").gameObject, window2 = ev.transform.Find("Dashboard/Window2").gameObject;
+		Assert.True(window1.activeSelf && !window2.activeSelf);
 
 		ev.dasgboardButton.onClick.Invoke();
 		Dashboard d = s.gameUIMgr.uidashboard;
@@ -127,6 +129,7 @@ public class EventsTests
 		Assert.EndsWith("x2", d.transform.Find("Panel/ContentText").GetComponent<Text>().text);
 		Assert.Equal(plain * 2, Sale(s));
 		Assert.EndsWith("x2", ev.transform.Find("Dashboard/Window2/Text").GetComponent<Text>().text);
+		Assert.True(!window1.activeSelf && window2.activeSelf); // one gauge window at a time
 
 		Btn(d, "Panel/CloseButton").onClick.Invoke();
 		Assert.False(d.gameObject.activeSelf);
@@ -215,11 +218,27 @@ public class EventsTests
 		StandIn.Run(2);
 		BigInteger plain = Sale(s);
 		EventBtnAds adsBtn = s.gameUIMgr.eventUI.eventBtnAds;
-		adsBtn.GetComponent<Button>().onClick.Invoke();
+		Button press = adsBtn.GetComponent<Button>();
+		press.onClick.Invoke();
 		EventBuffInfo info = s.gameMgr.getEventBuffByType(gameEventType.ads);
 		Assert.Equal(300, info.times);
 		Assert.False(adsBtn.gameObject.activeSelf);
 		Assert.Equal(plain * 2, Sale(s));
+
+		// The boost ends and the offer comes back, pressable only while an ad is ready.
+		StandIn.Run(301);
+		Assert.Null(s.gameMgr.getEventBuffByType(gameEventType.ads));
+		Assert.Equal(plain, Sale(s));
+		Assert.True(adsBtn.gameObject.activeSelf && press.interactable);
+		Assert.Equal("+5", adsBtn.timeText.text);
+		SimpleADS.AdService.Available = false;
+		StandIn.Run(1.1f);
+		Assert.True(adsBtn.gameObject.activeSelf && !press.interactable);
+		SimpleADS.AdService.Available = true;
+		StandIn.Run(1.1f);
+		press.onClick.Invoke();
+		info = s.gameMgr.getEventBuffByType(gameEventType.ads);
+		Assert.Equal(300, info.times);
 
 		adsBtn.gameObject.SetActive(true);
 		adsBtn.updateUI(5);

@@ -67,12 +67,15 @@ public class ShopTests
 	{
 		Open(100);
 		BigInteger price = s.gameMgr.getSellPrice(40, 100);
+		Engine line = s.beltScroll.GetEngine(40);
+		Assert.True(price == line.sellPrice);
 		ShopItem tile = shop.BoostItemList[3];
 		Click(Btn(tile));
 
 		Assert.Equal(0, Config.CurrentDiamond);
 		Assert.Equal(0.1f, Config.CurrentProfit);
 		Assert.True(price + price * 100 / 1000 == s.gameMgr.getSellPrice(40, 100));
+		Assert.True(price + price * 100 / 1000 == line.sellPrice); // the running line sells at the new price at once
 		Assert.False(tile.gameObject.activeSelf);
 		StandIn.Run(1.5f);
 		Assert.Equal("110%", Txt(shop, "TopPanel/ProfitInfo/Text"));
