@@ -2,7 +2,8 @@
 // physics step it finds the box colliders under the given roots that overlap a simulated body's box,
 // on layers that collide per the project's layer collision matrix, and sends OnCollisionEnter2D /
 // OnCollisionExit2D (OnTriggerEnter2D / OnTriggerExit2D for triggers) to both sides when a contact
-// starts or ends. A body that comes down onto a solid collider is held on its top.
+// starts or ends. A body that comes down onto a solid collider is held on its top; bodies that collide
+// with one another are kept apart along the belt.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +14,7 @@ public class Contacts : MonoBehaviour
 	public const int ItemIn = 9;     // items made by the material machine, pests, buffs
 	public const int ItemOut = 10;   // pieces made by the grinder
 	public const int Machine = 11;   // grinders and the pest check
-	static readonly int[,] matrix = { { ItemIn, Belt }, { ItemIn, Machine }, { ItemOut, Belt } };
+	static readonly int[,] matrix = { { ItemIn, Belt }, { ItemIn, Machine }, { ItemOut, Belt }, { ItemIn, ItemIn } };
 
 	public Transform[] roots;
 
@@ -54,6 +55,7 @@ public class Contacts : MonoBehaviour
 	{
 		List<BoxCollider2D> bodies = new List<BoxCollider2D>();
 		List<BoxCollider2D> solids = new List<BoxCollider2D>();
+		List<BoxCollider2D> onBelt = new List<BoxCollider2D>();
 		foreach (Transform root in roots)
 		{
 			foreach (BoxCollider2D c in root.GetComponentsInChildren<BoxCollider2D>())
@@ -84,6 +86,8 @@ public class Contacts : MonoBehaviour
 				now.Add((b, s));
 				if (!touching.Contains((b, s)))
 					Send(b, s, "Enter");
+				if (s.gameObject.layer == Belt && !onBelt.Contains(b))
+					onBelt.Add(b);
 				// Coming down onto a solid (from above it at the last step; a new body: its centre above the
 				// top) it rests on the top.
 				if (!s.isTrigger && (known ? lastBottom >= sb.yMax - 0.001f : b.transform.position.y >= sb.yMax))
@@ -100,6 +104,7 @@ public class Contacts : MonoBehaviour
 			nextBottoms[b] = Box(b).yMin;
 		}
 		bottoms = nextBottoms;
+		BodyContacts(onBelt, now);
 		foreach ((Collider2D, Collider2D) pair in touching)
 		{
 			if (!now.Contains(pair))
@@ -107,6 +112,34 @@ public class Contacts : MonoBehaviour
 		}
 		touching.Clear();
 		touching.UnionWith(now);
+	}
+
+	// Bodies on the belts that collide with one another (items on the in-belt, carried towards +x): of
+	// two overlapping boxes the one further along (at the same x, the slower) is pushed out ahead of the
+	// other and takes its speed along the belt if that is faster. Bodies in the air pass as before.
+	void BodyContacts(List<BoxCollider2D> onBelt, HashSet<(Collider2D, Collider2D)> now)
+	{
+		onBelt.Sort((a, b) => a.transform.position.x != b.transform.position.x ? a.transform.position.x.CompareTo(b.transform.position.x)
+			: b.GetComponent<Rigidbody2D>().velocity.x.CompareTo(a.GetComponent<Rigidbody2D>().velocity.x));
+		float[] startMin = onBelt.ConvertAll(c => Box(c).xMin).ToArray();
+		for (int i = 0; i < onBelt.Count; i++)
+		{
+			BoxCollider2D behind = onBelt[i];
+			for (int j = i + 1; j < onBelt.Count && startMin[j] <= Box(behind).xMax; j++)
+			{
+				BoxCollider2D ahead = onBelt[j];
+				if (!Collide(behind.gameObject.layer, ahead.gameObject.layer) || !Overlap(Box(behind), Box(ahead)))
+					continue;
+				(Collider2D, Collider2D) pair = behind.GetInstanceID() < ahead.GetInstanceID() ? (behind, ahead) : (ahead, behind);
+				now.Add(pair);
+				if (!touching.Contains(pair))
+					Send(pair.Item1, pair.Item2, "Enter");
+				ahead.transform.position += new Vector3(Box(behind).xMax - Box(ahead).xMin, 0, 0);
+				Rigidbody2D pusher = behind.GetComponent<Rigidbody2D>(), pushed = ahead.GetComponent<Rigidbody2D>();
+				if (pusher.velocity.x > pushed.velocity.x)
+					pushed.velocity = new Vector2(pusher.velocity.x, pushed.velocity.y);
+			}
+		}
 	}
 
 	static void Send(Collider2D body, Collider2D solid, string phase)

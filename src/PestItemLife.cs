@@ -84,6 +84,14 @@ public class PestItemLife : Mechanism {
         }
     }
 
+    // A grinder that takes the pest stops it before pooling it: its life ends there, so it is pooled once.
+    public override void stop()
+    {
+        base.stop();
+        isCount = false;
+        isUse = false;
+    }
+
     private void OpenUIEffect()
     {
         CloseItem();

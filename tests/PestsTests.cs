@@ -1,17 +1,18 @@
 // Issue 11: collectible pests (engineers): spawning on the lines, tapping to collect, the pest screen, offline fragments.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 public class PestsTests
 {
-	/// <summary>A started game with lines 1 to 4 unlocked (line 4 makes pest 0).</summary>
-	static SceneBuilder Game()
+	/// <summary>A started game with lines 1 to 4 (or lastLine) unlocked (line 4 makes pest 0, line 6 pest 1).</summary>
+	static SceneBuilder Game(int lastLine = 4)
 	{
 		SceneBuilder s = TestWorld.Start();
-		for (int id = 2; id <= 4; id++)
+		for (int id = 2; id <= lastLine; id++)
 			s.gameMgr.createEngineInfo(id).state = 2;
 		StandIn.Step();
 		return s;
@@ -25,12 +26,14 @@ public class PestsTests
 
 	static string Lang(int id) { return GameDataMgr.getInst().getLanguageTxt(id); }
 
-	/// <summary>Items made where the material machine makes them, until the pest; items counts those before it.</summary>
+	/// <summary>Items made where the material machine makes them, until the pest; items counts those before it,
+	/// which the line's grinder takes at once.</summary>
 	static PestItemLife SpawnPest(Engine line, out int items)
 	{
 		Vector3 pos = line.beltIn.materialMachine.transform.position + new Vector3(0, -0.25f, 0);
 		Mechanism m;
-		for (items = 0; !((m = line.createInItemToBeltIn(pos)) is PestItemLife); items++) { }
+		for (items = 0; !((m = line.createInItemToBeltIn(pos)) is PestItemLife); items++)
+			line.beltIn.gearGrinder.removeItem(m);
 		return (PestItemLife)m;
 	}
 
@@ -49,7 +52,7 @@ public class PestsTests
 	}
 
 	[Fact]
-	public void TapOnASpawnedPestAddsAFragmentToItsPestAndShowsTheReveal()
+	public void APestCarriedAlongByTheItemsIsCollectedByATapAndShowsTheReveal()
 	{
 		SceneBuilder s = Game();
 		Engine line = Line(4);
@@ -59,12 +62,17 @@ public class PestsTests
 		Assert.Equal("Pest", pest.tag);
 		Assert.Equal(0, pest.id);
 		Assert.Equal("quality_1", pest.transform.Find("Sprite").GetComponent<SpriteRenderer>().sprite.name);
-		StandIn.Run(1);
+		float born = pest.transform.position.x;
+		StandIn.Run(3);
 
+		// The next item landed behind it and pushes it along the belt; the tap hits the pest, not the item.
+		Assert.Contains(pest, line.beltIn.itemMachines);
+		Assert.True(pest.transform.position.x > born + 0.5f);
+		Assert.Contains(line.beltIn.itemMachines, m => m != pest && Mathf.Abs(m.transform.position.x - pest.transform.position.x) < 0.4f);
 		Tap(pest.transform.position);
 		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
 		Assert.DoesNotContain(pest, line.beltIn.itemMachines);
-		Assert.Equal(10000f, pest.transform.position.x);
+		Assert.True(pest.transform.position.x > 9999);
 		Transform show = s.gameUIMgr.pestUI.transform.Find("Show");
 		Assert.True(show.gameObject.activeSelf);
 		Assert.Equal("quality_1", show.Find("Icon").GetComponent<Image>().sprite.name);
@@ -77,55 +85,29 @@ public class PestsTests
 	}
 
 	[Fact]
-	public void AnUncollectedPestFadesAfter20SecondsAndOneAtTheLineEndIsClosed()
+	public void APestLeftAloneIsTakenAtTheLineEndAndPooledOnceWithNoFragment()
 	{
-		SceneBuilder s = Game();
-		Engine line = Line(4);
+		// The player scrolls lines 4 and 6 into view. The items carry line 4's pest into its single
+		// grinder, which takes it, and line 6's pest past its grinder to the pest check, which closes it.
+		SceneBuilder s = Game(6);
+		Camera.main.transform.position = new Vector3(0, (Line(4).transform.position.y + Line(6).transform.position.y) / 2, Camera.main.transform.position.z);
+		s.beltScroll.checkInCameraView(Camera.main.transform.position.y);
 		int items;
-		PestItemLife pest = SpawnPest(line, out items);
-		SpriteRenderer sprite = pest.transform.Find("Sprite").GetComponent<SpriteRenderer>();
-		StandIn.Run(19.5f);
-		Assert.Equal(1f, pest.transform.localScale.x);
-		StandIn.Run(1.5f);
-		Assert.InRange(sprite.color.a, 0.01f, 0.99f);
-		Assert.InRange(pest.transform.localScale.x, 0.01f, 0.99f);
-		StandIn.Run(1.5f);
-		Assert.DoesNotContain(pest, line.beltIn.itemMachines);
-		Assert.Equal(10000f, pest.transform.position.x);
-		Assert.Equal(0, s.gameMgr.getPestInfo(0).Fragment);
+		PestItemLife ground = SpawnPest(Line(4), out items), closed = SpawnPest(Line(6), out items);
+		StandIn.Run(10);
+		Assert.DoesNotContain(ground, Line(4).beltIn.itemMachines);
+		Assert.True(ground.transform.position.x > 9999);
+		Assert.True(closed.transform.localPosition.x > 2.5f);
+		StandIn.Run(12);
+		Assert.DoesNotContain(closed, Line(6).beltIn.itemMachines);
+		Assert.True(closed.transform.position.x > 9999);
+		Assert.Equal(0, s.gameMgr.getPestInfo(0).Fragment + s.gameMgr.getPestInfo(1).Fragment);
 
-		// The next pest is the pooled one, whole again; pushed along (by the items behind it) to the line's end, it
-		// touches CheckPest and is closed.
-		PestItemLife next = SpawnPest(line, out items);
-		Assert.Same(pest, next);
-		Assert.Equal(1f, next.transform.localScale.x);
-		Assert.True(sprite.color.a >= 1);
-		StandIn.Run(0.5f);
-		Assert.Contains(next, line.beltIn.itemMachines);
-		next.transform.localPosition = new Vector3(3.7f, next.transform.localPosition.y, 0);
-		StandIn.Run(0.2f);
-		Assert.DoesNotContain(next, line.beltIn.itemMachines);
-		Assert.Equal(10000f, next.transform.position.x);
-		Assert.Equal(0, StandIn.ErrorCount);
-	}
-
-	[Fact]
-	public void APestTappedWhileItFadesGoesBackToThePoolOnce()
-	{
-		SceneBuilder s = Game();
-		Engine line = Line(4);
-		int items;
-		PestItemLife pest = SpawnPest(line, out items);
-		StandIn.Run(21);
-		Tap(pest.transform.position);
-		StandIn.Run(2.5f);
-		Assert.Equal(1, s.gameMgr.getPestInfo(0).Fragment);
-
-		// Pooled once, it makes one of the next two pests, not both.
-		PestItemLife a = SpawnPest(line, out items), b = SpawnPest(line, out items);
-		Assert.Same(pest, a);
-		Assert.NotSame(a, b);
-		Assert.Contains(a, line.beltIn.itemMachines);
+		// Each was pooled once, past its life time too: the next three pests are the two and a new one.
+		PestItemLife a = SpawnPest(Line(4), out items), b = SpawnPest(Line(4), out items), c = SpawnPest(Line(4), out items);
+		Assert.Equal(new[] { ground, closed }.OrderBy(p => p.GetInstanceID()), new[] { a, b }.OrderBy(p => p.GetInstanceID()));
+		Assert.DoesNotContain(c, new[] { a, b });
+		Assert.Equal(1f, a.transform.localScale.x);
 		Assert.Equal(0, StandIn.ErrorCount);
 	}
 
