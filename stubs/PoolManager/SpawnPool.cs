@@ -39,11 +39,6 @@ namespace PathologicalGames
 			return Spawn(m_PrefabsByName[prefabName], Vector3.zero, Quaternion.identity, null);
 		}
 
-		public T Spawn<T>(T prefab) where T : Component
-		{
-			return Spawn(prefab, Vector3.zero, Quaternion.identity);
-		}
-
 		public T Spawn<T>(T prefab, Vector3 pos, Quaternion rot) where T : Component
 		{
 			return Spawn(prefab.transform, pos, rot, null).GetComponent<T>();

@@ -5,8 +5,7 @@ using System.Collections.Generic;
 public enum Result
 {
 	True,
-	False,
-	Unsupported
+	False
 }
 
 namespace UnityEngine.Purchasing
@@ -20,8 +19,7 @@ namespace UnityEngine.Purchasing
 
 	public enum PurchaseProcessingResult
 	{
-		Complete,
-		Pending
+		Complete
 	}
 
 	public enum PurchaseFailureReason

@@ -16,10 +16,6 @@ namespace UnityEngine
 		internal bool m_Loop;
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
-		public float length { get { return m_Length; } }
-
-		public AnimationEvent[] events { get { return m_Events.ToArray(); } }
-
 		public void AddEvent(AnimationEvent evt)
 		{
 			int i = m_Events.Count;
@@ -50,7 +46,6 @@ namespace UnityEngine
 		internal float m_Length;
 
 		public float normalizedTime { get { return m_NormalizedTime; } }
-		public float length { get { return m_Length; } }
 
 		public bool IsName(string name)
 		{

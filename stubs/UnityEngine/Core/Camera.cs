@@ -47,11 +47,6 @@ namespace UnityEngine
 			m_Buffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
 		}
 
-		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-		{
-			m_Buffers.RemoveAll(p => p.Key == evt && p.Value == buffer);
-		}
-
 		public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
 		{
 			return m_Buffers.FindAll(p => p.Key == evt).ConvertAll(p => p.Value).ToArray();

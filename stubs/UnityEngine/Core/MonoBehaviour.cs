@@ -31,16 +31,6 @@ namespace UnityEngine
 			World.StopCoroutines(this, c => c.m_MethodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			World.StopCoroutines(this, c => c.m_Root == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			World.StopCoroutines(this, c => c == routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			World.StopCoroutines(this, c => true);
@@ -49,26 +39,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			World.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			World.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			World.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			World.CancelInvoke(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 
 		internal override void EngineAwake()

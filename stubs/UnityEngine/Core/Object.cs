@@ -6,15 +6,7 @@ namespace UnityEngine
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
+		DontSave = 52
 	}
 
 	public class Object
@@ -39,8 +31,6 @@ namespace UnityEngine
 				m_InstanceId = ++s_NextId;
 			return m_InstanceId;
 		}
-
-		internal bool IsAlive { get { return !m_Destroyed; } }
 
 		// Object copies made by Instantiate for non-scene objects (assets).
 		internal Object CloneAsset()
@@ -97,44 +87,9 @@ namespace UnityEngine
 			return (T)Cloner.Instantiate(original, parent, false, null, null);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.Instantiate(original, null, false, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Cloner.Instantiate(original, parent, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Instantiate(original, null, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Instantiate(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Instantiate(original, parent, worldPositionStays, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, null, false, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Instantiate(original, parent, false, position, rotation);
 		}
 
 		public static void Destroy(Object obj)

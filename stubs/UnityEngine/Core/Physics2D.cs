@@ -25,12 +25,6 @@ namespace UnityEngine
 
 		public RigidbodyType2D bodyType { get; set; }
 
-		public bool isKinematic
-		{
-			get { return bodyType == RigidbodyType2D.Kinematic; }
-			set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-		}
-
 		// Force mode: applied over the next physics step (mass 1).
 		public void AddForce(Vector2 force)
 		{
@@ -95,7 +89,6 @@ namespace UnityEngine
 			m_Collider = collider;
 		}
 
-		public Collider2D collider { get { return m_Collider; } }
 		public GameObject gameObject { get { return m_Collider.gameObject; } }
 		public Transform transform { get { return m_Collider.transform; } }
 	}
@@ -107,12 +100,6 @@ namespace UnityEngine
 
 		public Collider2D collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-		public Vector2 point { get { return m_Point; } }
-
-		public static implicit operator bool(RaycastHit2D hit)
-		{
-			return hit.m_Collider != null;
-		}
 	}
 
 	public struct Ray

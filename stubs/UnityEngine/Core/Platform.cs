@@ -20,20 +20,6 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_InFixed ? s_FixedDeltaTime : s_DeltaTime; } }
 		public static float time { get { return (float)(s_InFixed ? s_FixedTime : s_Time); } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-		public static int frameCount { get { return s_FrameCount; } }
-
-		public static float fixedDeltaTime
-		{
-			get { return s_FixedDeltaTime; }
-			set { s_FixedDeltaTime = value; }
-		}
-
-		public static float timeScale
-		{
-			get { return s_TimeScale; }
-			set { s_TimeScale = value; }
-		}
 
 		internal static void BeginFrame()
 		{
@@ -123,7 +109,6 @@ namespace UnityEngine
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 

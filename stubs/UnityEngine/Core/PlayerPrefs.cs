@@ -62,19 +62,6 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			float v;
-			return Data.floats.TryGetValue(key, out v) ? v : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value)
-		{
-			Remove(key);
-			Data.floats[key] = value;
-			Save();
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			string v;
@@ -91,12 +78,6 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Remove(key);
-			Save();
 		}
 
 		public static void DeleteAll()

@@ -11,11 +11,6 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 
-		public TextAsset(string text)
-		{
-			m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-		}
-
 		internal TextAsset(byte[] bytes)
 		{
 			m_Bytes = bytes;
@@ -30,8 +25,6 @@ namespace UnityEngine
 			}
 		}
 
-		public byte[] bytes { get { return m_Bytes; } }
-
 		public override string ToString()
 		{
 			return text;
@@ -42,11 +35,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, GameObject> s_Templates = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
-
-		public static Object Load(string path)
-		{
-			return Load(path, typeof(Object));
-		}
 
 		public static T Load<T>(string path) where T : Object
 		{

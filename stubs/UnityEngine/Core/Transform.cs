@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World,
 		Self
 	}
 
@@ -161,14 +160,6 @@ namespace UnityEngine
 				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self)
-				position = position + rotation * translation;
-			else
-				position = position + translation;
-		}
-
 		public int childCount { get { return m_Children.Count; } }
 
 		public Transform GetChild(int index)
@@ -204,11 +195,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
@@ -220,11 +206,6 @@ namespace UnityEngine
 			if (index > list.Count)
 				index = list.Count;
 			list.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
 		}
 
 		public void SetAsLastSibling()
@@ -266,11 +247,6 @@ namespace UnityEngine
 		{
 			get { return m_SizeDelta; }
 			set { m_SizeDelta = value; }
-		}
-
-		public Rect rect
-		{
-			get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); }
 		}
 
 		public Vector2 anchorMin

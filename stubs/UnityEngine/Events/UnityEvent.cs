@@ -48,18 +48,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		protected void Remove(Delegate call)
-		{
-			if (listeners != null)
-				listeners.Remove(call);
-		}
-
-		public void RemoveAllListeners()
-		{
-			if (listeners != null)
-				listeners.Clear();
-		}
-
 		protected Delegate[] Snapshot()
 		{
 			return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray();
@@ -70,7 +58,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { Add(call); }
-		public void RemoveListener(UnityAction call) { Remove(call); }
 
 		public void Invoke()
 		{
@@ -84,7 +71,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
 		public void Invoke(T0 arg0)
 		{

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f;
-		public float volume = 1f;
 		public bool loop;
 
 		bool m_Playing;

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI (UnityEngine.UI.Slider): a value clamped to minValue..maxValue.
+// Stand-in for Unity UI (UnityEngine.UI.Slider): a value clamped to its range (0..1).
 namespace UnityEngine.UI
 {
 	public class Slider : Selectable
@@ -9,18 +9,6 @@ namespace UnityEngine.UI
 		float m_MaxValue = 1f;
 		[SerializeField]
 		float m_Value;
-
-		public float minValue
-		{
-			get { return m_MinValue; }
-			set { m_MinValue = value; this.value = m_Value; }
-		}
-
-		public float maxValue
-		{
-			get { return m_MaxValue; }
-			set { m_MaxValue = value; this.value = m_Value; }
-		}
 
 		public float value
 		{

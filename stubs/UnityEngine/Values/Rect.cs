@@ -19,11 +19,6 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		public bool Contains(Vector2 point)
-		{
-			return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-		}
-
 		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 }
