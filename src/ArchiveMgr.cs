@@ -199,8 +199,8 @@ public class ArchiveMgr : MonoBehaviour
             // clearSave forces a fresh archive even when a file exists.
             if (BS.hasFile(path) && !clearSave)
             {
-                // This is null if the file's root object is not exactly an Archive; a new archive
-                // is then made below.
+                // This is null if the file is damaged or its root object is not exactly an
+                // Archive; a new archive is then made below.
                 curArchive = BS.DeserializeObject(path);
                 if (curArchive != null)
                 {
@@ -582,7 +582,18 @@ public class BinarySaver
         formatter.Binder = new ArchiveBinder();
 
         Archive archiveIns = null;
-        object ob = formatter.Deserialize(archive);
+        object ob;
+        // A damaged file, or a type the binder rejects, reads as no archive.
+        try
+        {
+            ob = formatter.Deserialize(archive);
+        }
+        catch (SerializationException)
+        {
+            archive.Close();
+            Debug.LogWarning("error archive.");
+            return null;
+        }
 
         // Requires an exact type match, so a subclass of Archive is rejected as well.
         if (ob.GetType() == typeof(Archive))

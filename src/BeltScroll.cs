@@ -46,7 +46,7 @@ public class BeltScroll : MonoBehaviour
     public Transform flyGoldTr;
 
 
-    BigInteger hideEarnGold;
+    BigInteger hideEarnGold = 0;
 
 
     int engineCount;
@@ -746,9 +746,9 @@ public class BeltScroll : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(Random.Range(0.1f, 0.4f));
-            hideEarnGold = 0;
-
             GameMgr.getInst().addGold(hideEarnGold, true);
+
+            hideEarnGold = 0;
         }
     }
 

@@ -57,7 +57,7 @@ public class BeltUnLockUI : MonoBehaviour
 
                 if (info.id == 6 || info.id == 12 || info.id == 20)
                 {
-                    PlatformHelper.getInst().faceBookEvent("{\"type\":unlock,\"line\":" + info.id + "}");
+                    PlatformHelper.getInst().faceBookEvent("{\"type\":\"unlock\",\"line\":" + info.id + "}");
                 }
 
                 BeltScroll.getInst().unlockEngine(info.id, openLv);
@@ -107,7 +107,7 @@ public class BeltUnLockUI : MonoBehaviour
 
                         if (info.id == 6 || info.id == 12 || info.id == 20)
                         {
-                            PlatformHelper.getInst().faceBookEvent("{\"type\":unlock,\"line\":" + info.id + "}");
+                            PlatformHelper.getInst().faceBookEvent("{\"type\":\"unlock\",\"line\":" + info.id + "}");
                         }
 
                         if (info.id == 5 || info.id == 12)
@@ -151,11 +151,10 @@ public class BeltUnLockUI : MonoBehaviour
                 }
             }
             adsBtnInteractable(PlatformHelper.getInst().jhIsReady(2));
-            // Shows at most 2 as the needed ad count. When three or more levels are missing, the
-            // label still reads 2.
+            // The needed ad count is one ad for each missing level, as the unlock checks.
             if (GameMgr.getInst().level <= openLv - 2)
             {
-                needAdsNum = 2;
+                needAdsNum = openLv - GameMgr.getInst().level;
             }
             else if (GameMgr.getInst().level <= openLv - 1)
             {

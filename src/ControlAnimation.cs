@@ -3,7 +3,7 @@ using System;
 
 /// <summary>
 /// Replays the last requested clip on enable from the last recorded time, which covers play
-/// requests made while inactive.
+/// requests made while inactive: a clip requested then starts from its beginning.
 /// </summary>
 public class ControlAnimation : MonoBehaviour
 {
@@ -27,10 +27,11 @@ public class ControlAnimation : MonoBehaviour
 
     /// <summary>
     /// Leaves the speed unchanged. When the object is inactive only the name is stored, and
-    /// OnEnable starts it only if playTime is above zero.
+    /// OnEnable starts it from its beginning.
     /// </summary>
     public void play(string aniName) {
         this.aniName = aniName;
+        playTime = 0;
         isplayIng = true;
         if (gameObject.activeInHierarchy)
         {
@@ -43,6 +44,7 @@ public class ControlAnimation : MonoBehaviour
         ani.speed = speed;
         isplayIng = true;
         this.aniName = aniName;
+        playTime = 0;
         if (gameObject.activeInHierarchy)
         {
             ani.Play(aniName, 0, 0);
@@ -97,7 +99,7 @@ public class ControlAnimation : MonoBehaviour
     }
 
     void OnEnable() {
-        if (aniName != String.Empty && playTime > 0)
+        if (aniName != String.Empty)
         {
             ani.Play(aniName, 0, playTime);
         }

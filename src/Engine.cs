@@ -265,7 +265,8 @@ public class Engine : MonoBehaviour {
             GameUIMgr.getInst ().guide.removeGuide ();
 		}
 		// The first coin flies at once; each further one is delayed by 0.2 seconds per index, all
-		// showing the same sellgold.
+		// showing this sale's gold.
+		BigInteger saleGold = sellgold;
 		for (int i = 0; i < times; i++) {
 			if (i == 0) {
 				FlyGold fg = getPoolFlyGold ();
@@ -275,7 +276,7 @@ public class Engine : MonoBehaviour {
 			} else {
 				DOTween.Sequence ().AppendInterval (i*0.2f).AppendCallback (delegate {
 					FlyGold fg = getPoolFlyGold ();
-					fg.fly (GameMgr.getInst().getUnitOnePointString (sellgold), delegate {
+					fg.fly (GameMgr.getInst().getUnitOnePointString (saleGold), delegate {
 						addPoolFlyGold (fg);
 					},sellCount,scale*sellScale > 1 ? 1 : 0);
 				});
@@ -420,6 +421,9 @@ public class Engine : MonoBehaviour {
 		ani = aniTR.GetComponent<Animator> ();
 	}
 	public void playMakeAni(){
+		if (ani == null) {
+			createMakeAni ();
+		}
 		ani.Play (0,0,0);
 	}
 
@@ -467,11 +471,13 @@ public class Engine : MonoBehaviour {
                     }
                 }
 
-				// The creature replaces the item already taken from the pool above, so
-				// pestCreatTime counts all spawns since the last creature; the threshold is 240
-				// once any creature in the first 12 has a fragment or level, otherwise 80.
+				// The creature replaces the item already taken from the pool above, which goes back
+				// to its pool, so pestCreatTime counts all spawns since the last creature; the
+				// threshold is 240 once any creature in the first 12 has a fragment or level,
+				// otherwise 80.
 				if(pestCreatTime >= PestCreatnum)
                 {
+					MyPool.getInst ().addPoolItem (mechanism.prefabName, mechanism);
 					mechanism = MyPool.getInst ().getPoolItem (itemPestName, beltIn.transform);
 					mechanism.itemType = 2;
 					pestCreatTime = 0;
@@ -503,7 +509,7 @@ public class Engine : MonoBehaviour {
 	}
 		
 	public Mechanism createOutItemToBeltIn(Vector2 pos){
-		Mechanism mechanism = MyPool.getInst ().getPoolItem (itemOutName, beltIn.transform);
+		Mechanism mechanism = MyPool.getInst ().getPoolItem (itemOutName + "0", beltIn.transform);
 		mechanism.transform.position = pos;
 		mechanism.transform.eulerAngles = new Vector3 (0, 0, 0);
 
@@ -571,15 +577,18 @@ public class Engine : MonoBehaviour {
 	public void createOutItemToBeltOut(Vector2 pos,int num){
 		Mechanism mechanism = null;
 		string name = string.Empty;
+		int num1 = 0;
 		for (int i = 0; i < num; i++) {
 			// The choice depends on alreadyCreateNum, which this method does not change, so every
 			// item in one call comes from the same pool.
 			if (alreadyCreateNum % 2 == 0) {
 				name = itemOutName;
+				num1 = 0;
 			}else{
 				name = itemOutCreamName;
+				num1 = i;
 			}
-			mechanism = MyPool.getInst ().getPoolItem (name + i, beltOut.transform);
+			mechanism = MyPool.getInst ().getPoolItem (name + num1, beltOut.transform);
 
 			mechanism.transform.position = pos + new Vector2(UnityEngine.Random.Range(-0.22f, 0.22f), UnityEngine.Random.Range(0f, -0.3f));
 		

@@ -87,7 +87,7 @@ public class EventUI : MonoBehaviour
             if (GameMgr.getInst().guideIndex == 4 && GameUIMgr.getInst().guide.isGuiding())
             {
                 GameUIMgr.getInst().guide.removeGuide();
-                PlatformHelper.getInst().faceBookEvent("{\"type\":trutorial,\"success\":" + 1 + "}");
+                PlatformHelper.getInst().faceBookEvent("{\"type\":\"trutorial\",\"success\":" + 1 + "}");
                 PlatformHelper.getInst().GADesignEvent("Guide_Buff");
             }
             PlatformHelper.getInst().umengEventByName("buffClick");
@@ -139,9 +139,8 @@ public class EventUI : MonoBehaviour
             startEventTime(15);
         }
 
-        subscriptionEventUpdate();
         // Re-run whenever subscription state changes so the permanent VIP price boost is added or
-        // taken away.
+        // taken away. The first run comes in initDelay, after the saved buffs are back.
         GameMgr.getInst().subscriptionEvent += subscriptionEventUpdate;
         StartCoroutine(checkUpdate());
         Invoke("initDelay", 0.5f);
@@ -232,6 +231,7 @@ public class EventUI : MonoBehaviour
             // isStart true restores saved buffs without counting them as new uses.
             addEventAward(info.type, info, true);
         }
+        subscriptionEventUpdate();
     }
 
 

@@ -75,10 +75,19 @@ public class FastDOFPostEffect : MonoBehaviour {
     {
         if (buffer!=null)
         {
+            GetComponent<Camera>().RemoveCommandBuffer(CameraEvent.AfterForwardAlpha, buffer);
             buffer.Clear();
+            buffer.Release();
             buffer = null;
         }
-        // This removes every command buffer on this camera, not only this one.
-        GetComponent<Camera>().RemoveAllCommandBuffers();
+        // The hidden meshes are drawn normally again, and the material made in OnEnable goes.
+        if (target != null)
+        {
+            foreach (SkinnedMeshRenderer mesh in target.GetComponentsInChildren<SkinnedMeshRenderer>())
+            {
+                mesh.enabled = true;
+            }
+        }
+        DestroyImmediate(mat);
     }
 }

@@ -381,15 +381,15 @@ public class GameMgr : MonoBehaviour {
             else
             {
                 // When this level unlocks no new belt, the next two levels are searched for a
-                // pending unlock, so a belt can appear up to two levels early. curLevelInfo is
-                // overwritten by this lookahead.
+                // pending unlock, so a belt can appear up to two levels early. curLevelInfo stays
+                // this level's.
                 for (int i = 1; i < 3; i++)
                 {
-                    curLevelInfo = GameDataMgr.getInst().levelData.getConfigByLv(level + i);
-                    if (curLevelInfo.unlockBeltID > 0 && getEngineInfo(curLevelInfo.unlockBeltID) == null)
+                    LevelInfo nextLevelInfo = GameDataMgr.getInst().levelData.getConfigByLv(level + i);
+                    if (nextLevelInfo.unlockBeltID > 0 && getEngineInfo(nextLevelInfo.unlockBeltID) == null)
                     {
-                        createEngineInfo(curLevelInfo.unlockBeltID);
-                        BeltScroll.getInst().unlockEngine(curLevelInfo.unlockBeltID, level + i);
+                        createEngineInfo(nextLevelInfo.unlockBeltID);
+                        BeltScroll.getInst().unlockEngine(nextLevelInfo.unlockBeltID, level + i);
                         break;
                     }
                 }
@@ -572,7 +572,7 @@ public class GameMgr : MonoBehaviour {
 	public EventBuffInfo getEventBuffByType(gameEventType type) {
 		int len = buffLst.Count;
 		for (int i = 0; i < len; ++i) {
-			if (buffLst[i].type == gameEventType.ads) {
+			if (buffLst[i].type == type) {
 				return buffLst[i];
 			}
 		}
@@ -969,8 +969,8 @@ public class GameMgr : MonoBehaviour {
 		{
 			if (pestDic[i].level > 0 || pestDic[i].Fragment > 0)
 			{
-				// Pests at level 6 are left out of the random fragment draws.
-				if (pestDic[i].level != 6)
+				// Pests at the top level, 10, are left out of the random fragment draws.
+				if (pestDic[i].level != 10)
 				{
 					isUnLockList.Add(i);
 				}
@@ -982,13 +982,13 @@ public class GameMgr : MonoBehaviour {
 	{
 		maxPestId = 0;
 		int num = 0;
-		for(int i = 0; i < maxPestId; i ++)
+		for(int i = 0; i < AllPestId; i ++)
 		{
 			if (pestDic[i].level >= 1)
 			{
 				maxPestId = pestDic[i].Id;
-				num++;
 				unlockPestId[num] = pestDic[i].Id;
+				num++;
 			}
 		}
 		return maxPestId;
@@ -1198,11 +1198,8 @@ public class GameMgr : MonoBehaviour {
 	}
 
 	IEnumerator delayControlRun(){
-		while (true)
-		{
-			yield return new WaitForSeconds(0.3f);
-			canControl = true;
-		}
+		yield return new WaitForSeconds(0.3f);
+		canControl = true;
 	}
 
 	public void save(Archive archive) {

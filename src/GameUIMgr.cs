@@ -357,7 +357,7 @@ public class GameUIMgr : MonoBehaviour
         // Does nothing when tipUI is unassigned or destroyed. callBack is then never invoked.
         if (tipUI)
         {
-            tipUI.openTip(type, callBack, tipInt, string.Empty);
+            tipUI.openTip(type, callBack, tipInt, tipStr);
         }
     }
 

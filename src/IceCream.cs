@@ -396,7 +396,7 @@ public class IceCream : Mechanism
 		slowDownTween = DOTween.To(() => curVelocity, delegate(float x)
 		{
 			curVelocity = x;
-		}, 1f, 1.72f).OnUpdate(delegate
+		}, preBottomMoveVelocity, 1.72f).OnUpdate(delegate
 		{
 			setVelocity(3f, curVelocity);
 		}).OnComplete(delegate

@@ -284,7 +284,7 @@ public class IceCreamBlock : Mechanism
 		slowDownTween = DOTween.To(() => curVelocity, delegate(float x)
 		{
 			curVelocity = x;
-		}, 1f, 1.72f).OnUpdate(delegate
+		}, preBottomMoveVelocity, 1.72f).OnUpdate(delegate
 		{
 			setVelocity(3f, curVelocity);
 		}).OnComplete(delegate
@@ -310,12 +310,12 @@ public class IceCreamBlock : Mechanism
 			moveBottomTr.position = new Vector3(targetX, moveBottomTr.position.y, moveBottomTr.position.z);
 			if (isSupper)
 			{
-				// penzuiNum items are sold at once, each worth 6 when it is a bonus batch.
-				engine.sellItem(6, penzuiNum);
+				// The batch's curPenzuiNum items are sold at once, each worth 6 when it is a bonus batch.
+				engine.sellItem(6, curPenzuiNum);
 			}
 			else
 			{
-				engine.sellItem(1, penzuiNum);
+				engine.sellItem(1, curPenzuiNum);
 			}
 			creamState = CreamState.moveIn;
 			// Return point for the belt, scaled to match the nozzle layout.

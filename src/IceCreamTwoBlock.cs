@@ -327,15 +327,15 @@ public class IceCreamTwoBlock : Mechanism
     }
 
     /// <summary>
-    /// Eases belt speed from its current value to 1 over 1.72 s with animation speed 3, then goes
-    /// back to animation speed 1 and the saved base belt speed.
+    /// Eases belt speed from its current value to the saved base belt speed over 1.72 s with
+    /// animation speed 3, then goes back to animation speed 1 at that base speed.
     /// </summary>
     public override void startSlowDownTween()
     {
         float curVelocity = this.bottomSpeed;
 
         this.slowDownTween = DOTween.To(() => curVelocity,
-            x => curVelocity = x, 1, 1.72f)
+            x => curVelocity = x, preBottomMoveVelocity, 1.72f)
             .OnUpdate(() =>
             {
                 this.setVelocity(3, curVelocity);
@@ -357,14 +357,14 @@ public class IceCreamTwoBlock : Mechanism
                 moveBottomTr.position += new Vector3(-bottomSpeed * Time.deltaTime, 0, 0);
 
                 // Arriving at the left end sells the batch: a super batch sells with factor 6, a
-                // normal one with 1, for every nozzle.
+                // normal one with 1, for every nozzle that made the batch.
                 if (moveBottomTr.position.x <= targetX)
                 {
                     moveBottomTr.position = new Vector3(targetX, moveBottomTr.position.y, moveBottomTr.position.z);
                     if (isSupper)
-                        engine.sellItem(6,penzuiNum);
+                        engine.sellItem(6,curPenzuiNum);
                     else
-                        engine.sellItem(1,penzuiNum);
+                        engine.sellItem(1,curPenzuiNum);
                     creamState = CreamState.moveIn;
                     // The return target is scaled by screen size, e.g. -1.4 * 1.2 = -1.68.
                     targetX = (-1.4f) * screenScale;

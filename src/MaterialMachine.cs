@@ -40,6 +40,8 @@ public class MaterialMachine : Mechanism
         isRun = true;
         if (gameObject.activeInHierarchy)
         {
+            // One loop at a time: a loop still running from an earlier play is stopped first.
+            StopCoroutine("createNew");
             StartCoroutine("createNew");
         }
     }

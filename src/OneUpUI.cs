@@ -31,6 +31,11 @@ public class OneUpUI : MonoBehaviour {
 	private void Start () {
 		
 	}
+	private void OnDestroy ()
+    {
+        // The manager outlives the rows, so each row takes its handler off when it goes.
+        GameMgr.getInst().beltUpBtnEvent -= receiveEvent;
+    }
 	/// <summary>
 	/// Subscribes to the belt button event on each call, so calling it twice adds the handlers
 	/// twice.

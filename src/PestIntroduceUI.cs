@@ -129,13 +129,14 @@ public class PestIntroduceUI : MonoBehaviour
         if (isLvUp)
         {
             levelUp.interactable = true;
+            levelUpText.text = GameDataMgr.getInst().getLanguageTxt(2);
             leveluoTex.color = Color.white;
         }
         else
         {
             levelUp.interactable = false;
             //满级的字样
-            if (GameMgr.getInst().getPestInfo(thisId).level < 6)
+            if (GameMgr.getInst().getPestInfo(thisId).level < 10)
             {
                 levelUpText.text = GameDataMgr.getInst().getLanguageTxt(2);
             }

@@ -35,6 +35,7 @@ public class PestItemLife : Mechanism {
         time = 0f;
         isUse = true;
         isCaculateTime = false;
+        RemovePestTime = 2f;
     }
 
 	void Update () {

@@ -152,9 +152,13 @@ public class ScrollMove : MonoBehaviour
         {
             if (deltaY > 0)
             {
-                // The step shrinks by autoMoveSpeed per second. At 10 and 60 fps that is about
-                // 0.17 per frame, so a 0.3 step lasts two frames.
+                // The step shrinks by autoMoveSpeed per second, down to 0. At 10 and 60 fps that
+                // is about 0.17 per frame, so a 0.3 step lasts two frames.
                 deltaY -= Time.deltaTime * autoMoveSpeed;
+                if (deltaY < 0)
+                {
+                    deltaY = 0;
+                }
                 mainCameraTr.position = new Vector2(mainCameraTr.position.x, mainCameraTr.position.y + deltaY * moveDir);
                 BeltScroll.getInst().checkInCameraView(mainCameraTr.position.y);
                 checkOutline(true);
@@ -174,6 +178,8 @@ public class ScrollMove : MonoBehaviour
     {
         if (ation)
         {
+            // One bounce at a time: a drag past the bound starts it again each frame.
+            DOTween.Kill(998);
             if (mainCameraTr.position.y < dragMinY)
             {
                 autoMove = false;

@@ -373,7 +373,7 @@ public class ShopItem : MonoBehaviour
                             GameMgr.getInst().isRemoveAds = true;
                             SDKSupervisorDemo._ins.RemoveADS();
 
-                            PlatformHelper.getInst().faceBookEvent("{\"type\":purchase,\"price\":" + itemInfo.Cost + ",\"status\":" + state + "}");
+                            PlatformHelper.getInst().faceBookEvent("{\"type\":\"purchase\",\"price\":" + itemInfo.Cost + ",\"status\":" + state + "}");
                             gameObject.SetActive(false);
                         }
 
@@ -592,7 +592,7 @@ public class ShopItem : MonoBehaviour
                     _FailCallBack();
             }
             // The reported price is always 7.99 regardless of product.
-            PlatformHelper.getInst().faceBookEvent("{\"type\":purchase,\"price\":" + 7.99 + ",\"status\":" + state + "}");
+            PlatformHelper.getInst().faceBookEvent("{\"type\":\"purchase\",\"price\":" + 7.99 + ",\"status\":" + state + "}");
         });
     }
 }

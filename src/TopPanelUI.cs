@@ -80,7 +80,7 @@ public class TopPanelUI : MonoBehaviour
                 }
 
                 //faceBook
-                PlatformHelper.getInst().faceBookEvent("{\"type\":level,\"level\":" + GameMgr.getInst().level + "}");
+                PlatformHelper.getInst().faceBookEvent("{\"type\":\"level\",\"level\":" + GameMgr.getInst().level + "}");
 
                 // The state codes come from the level-up tip and are mapped to analytics events
                 // only. The last argument is 30 below level 4, otherwise 15.
@@ -200,7 +200,7 @@ public class TopPanelUI : MonoBehaviour
                 GameMgr.getInst().isRemoveAds = true;
 
                 //faceBook
-                PlatformHelper.getInst().faceBookEvent("{\"type\":purchase,\"price\":" + 2.99 + ",\"status\":" + state + "}");
+                PlatformHelper.getInst().faceBookEvent("{\"type\":\"purchase\",\"price\":" + 2.99 + ",\"status\":" + state + "}");
 
                 SDKSupervisorDemo._ins.RemoveADS();
             }
@@ -353,9 +353,13 @@ public class TopPanelUI : MonoBehaviour
     {
         adsUping = true;
         // Drains needExp in steps of one fiftieth, one step every 0.01 s, about 0.5 s in all.
-        // BigInteger division truncates, so for needExp below 50 the gap is 0 and the loop never
-        // ends. For example, needExp 120 gives a gap of 2 and takes 60 steps.
+        // BigInteger division truncates, so for needExp below 50 the step is 1. For example,
+        // needExp 120 gives a gap of 2 and takes 60 steps.
         BigInteger gap = GameMgr.getInst().needExp / 50;
+        if (gap <= 0)
+        {
+            gap = 1;
+        }
 
         while (true)
         {

@@ -280,6 +280,16 @@ public class EventsTests
 		Assert.Equal(2, BuffItems(s).Length);
 		Assert.True(s.beltScroll.havaGiffBuff);
 		Assert.Equal(-8f, s.beltScroll.GetEngine(1).beltIn.velocity);
+
+		// A subscriber's next start adds the one VIP x2 to them: twice the price, not four times.
+		BigInteger plain = Sale(s);
+		s.gameMgr.subscriptionState = true;
+		StandIn.Quit();
+		s = TestWorld.Start(newSave: false);
+		UnityEngine.Purchasing.StoreStandIn.SubscriptionReceipt = true;
+		StandIn.Run(1);
+		Assert.Equal(3, BuffItems(s).Length);
+		Assert.Equal(plain * 2, Sale(s));
 		Assert.Equal(0, StandIn.ErrorCount);
 	}
 }

@@ -80,6 +80,31 @@ public class LinesTests
 		Assert.Equal(0, StandIn.ErrorCount);
 	}
 
+	[Theory]
+	[InlineData(2)]  // two block machines
+	[InlineData(3)]  // one block machine
+	public void ABlockLineUpgradedWhileItsBatchMovesOutSellsTheNozzlesThatMadeIt(int id)
+	{
+		SceneBuilder s = Game(id, 20);
+		Engine line = Line(id);
+		Transform row = line.beltOut.iceCream is IceCreamBlock block ? block.moveBottomTr : ((IceCreamTwoBlock)line.beltOut.iceCream).moveBottomTr;
+		float home = row.position.x;
+		while (row.position.x > home - 0.05f)
+			StandIn.Step();
+
+		// Two nozzles made this batch; the ad's ten levels (to 30) bring a third for the next one.
+		Assert.True(line.engineUI.adsUpBtn.gameObject.activeSelf);
+		line.engineUI.adsUpBtn.onClick.Invoke();
+		s.gameUIMgr.uiTipPanel.transform.Find("PanelInfo/ADSAndDiamondButton/ADSButton").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal(30, line.getInfo().lv);
+		int sold = line.sellCount;
+		while (line.sellCount == sold)
+			StandIn.Step();
+		StandIn.Run(0.6f);
+		Assert.Equal(2, System.Array.FindAll(line.engineUI.GetComponentsInChildren<FlyGold>(), f => f.transform.position.x < 9999).Length);
+		Assert.Equal(0, StandIn.ErrorCount);
+	}
+
 	[Fact]
 	public void ANewGamesFirstLineHoldsItsOneItemUntilThePlayersSwipesPushItIntoTheGrinder()
 	{

@@ -247,6 +247,7 @@ public class MiscTests
 		Assert.Contains(dof.buffer.Commands, c => c.StartsWith("DrawRenderer body"));
 		Assert.False(body.enabled);
 		dof.enabled = false;
+		Assert.True(body.enabled);
 		Assert.Null(dof.buffer);
 		Assert.Empty(camera.GetCommandBuffers(CameraEvent.AfterForwardAlpha));
 		dof.enabled = true;
@@ -337,6 +338,11 @@ public class MiscTests
 		Assert.Equal("Max", row.priceTxt.text);
 		Assert.False(row.upBtn.interactable);
 		Assert.False(row.upBtnMore.gameObject.activeSelf);
+
+		// A row that goes is no longer told of the others' presses.
+		UnityEngine.Object.Destroy(earnRow.gameObject);
+		StandIn.Step();
+		Assert.DoesNotContain(scene.gameMgr.beltUpBtnEvent.GetInvocationList(), d => d.Target == (object)earnRow);
 
 		GameTool first = SceneBuilder.Make<GameTool>("tool1");
 		GameTool second = SceneBuilder.Make<GameTool>("tool2");

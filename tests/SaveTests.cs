@@ -213,20 +213,27 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void ASaveFileHoldingAnotherTypeIsRefusedAndTheGameStartsFresh()
+	public void ASaveFileHoldingAnotherTypeOrCutShortIsRefusedAndTheGameStartsFresh()
 	{
-		NewGameSaved();
-		new BinarySaver().SerializeObject(new EngineInfo { id = 1, lv = 50, state = 2 }, ArchivePath);
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		SceneBuilder scene;
-		try { scene = TestWorld.Start(newSave: false); StandIn.Run(1); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("error archive.", log.ToString());
-		Assert.Equal(1, scene.gameMgr.loginNum);
-		Assert.Equal(1, scene.gameMgr.getEngineInfo(1).lv);
-		Assert.Equal(0, StandIn.ErrorCount);
+		foreach (bool cutShort in new[] { false, true })
+		{
+			NewGameSaved();
+			byte[] saved = File.ReadAllBytes(ArchivePath);
+			if (cutShort)
+				File.WriteAllBytes(ArchivePath, saved[..(saved.Length / 2)]);
+			else
+				new BinarySaver().SerializeObject(new EngineInfo { id = 1, lv = 50, state = 2 }, ArchivePath);
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			SceneBuilder scene;
+			try { scene = TestWorld.Start(newSave: false); StandIn.Run(1); }
+			finally { Console.SetOut(console); }
+			Assert.Contains("error archive.", log.ToString());
+			Assert.Equal(1, scene.gameMgr.loginNum);
+			Assert.Equal(1, scene.gameMgr.getEngineInfo(1).lv);
+			Assert.Equal(0, StandIn.ErrorCount);
+		}
 	}
 
 	[Fact]

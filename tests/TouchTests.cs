@@ -58,7 +58,11 @@ public class TouchTests
 		Finger(360, 800);
 		Finger(360, 1000);
 		Assert.True(cam.position.y < 0);
-		Finger(360, 1000, false);
+		// Dragged on past it, the camera still follows the finger, held back by one bounce only.
+		float past = cam.position.y;
+		Finger(360, 1100);
+		Assert.True(cam.position.y < past - 0.5f);
+		Finger(360, 1100, false);
 		StandIn.Run(1.5f);
 		Assert.Equal(0f, cam.position.y);
 

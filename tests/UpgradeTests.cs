@@ -243,9 +243,17 @@ public class UpgradeTests
 		Assert.False(unlock.transform.Find("adsBtn").gameObject.activeSelf);
 		money.onClick.Invoke();
 		Assert.Equal(0, Line(2).getInfo().state);
+		// The player scrolls far up, which hides line 2, and back down, which shows it again.
+		foreach (float y in new[] { 40f, 0f })
+		{
+			s.mainCamera.transform.position = new Vector3(0, y, s.mainCamera.transform.position.z);
+			s.beltScroll.checkInCameraView(y);
+		}
+		Assert.True(Line(2).gameObject.activeSelf);
 
 		LevelUp(s);
 		Assert.Equal(5, s.gameMgr.level);
+		StandIn.Run(0.5f);
 		Click(money);
 		Assert.Equal(2, Line(2).getInfo().state);
 		Assert.Equal(2, s.gameMgr.maxUnlockEngineID);
@@ -255,6 +263,8 @@ public class UpgradeTests
 		BigInteger gold = s.gameMgr.gold;
 		// Level 1 makes an item every 3 s and a batch of 6 fills the nozzle: the first sale comes near 19 s.
 		StandIn.Run(30);
+		// One item every 3 s, not two: the grinder has crushed about ten of them.
+		Assert.InRange(Line(2).beltIn.gearGrinder.smashNum, 7, 10);
 		Assert.True(Line(2).sellCount > 0, "line 2 sold nothing");
 		Assert.True(s.gameMgr.gold > gold);
 		Assert.Equal(0, StandIn.ErrorCount);
@@ -337,6 +347,8 @@ public class UpgradeTests
 		StandIn.Run(0.2f);
 		Assert.True(s.gameMgr.subscriptionState);
 		top = FreeExpShown(s);
+		// Under 50 left: the bar still drains, one point a step.
+		s.gameMgr.addGold(s.gameMgr.needExp - 30);
 		Click(top.adsUpBtn);
 		StandIn.Run(3);
 		Assert.Equal(new Vector3(5000, 5000, 0), s.gameUIMgr.uiTipPanel.transform.localPosition);

@@ -52,9 +52,9 @@ namespace UnityEngine
 			return m_Buffers.FindAll(p => p.Key == evt).ConvertAll(p => p.Value).ToArray();
 		}
 
-		public void RemoveAllCommandBuffers()
+		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
 		{
-			m_Buffers.Clear();
+			m_Buffers.Remove(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer));
 		}
 
 		internal override void EngineEnable()

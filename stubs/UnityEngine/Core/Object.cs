@@ -104,6 +104,13 @@ namespace UnityEngine
 			World.ScheduleDestroy(obj, t);
 		}
 
+		public static void DestroyImmediate(Object obj)
+		{
+			if ((object)obj == null || obj.m_Destroyed)
+				return;
+			World.DestroyNow(obj);
+		}
+
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;

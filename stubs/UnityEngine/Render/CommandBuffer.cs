@@ -72,5 +72,10 @@ namespace UnityEngine.Rendering
 		{
 			Commands.Clear();
 		}
+
+		public void Release()
+		{
+			Commands.Clear();
+		}
 	}
 }
