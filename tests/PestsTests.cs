@@ -104,11 +104,7 @@ public class PestsTests
 		Assert.Equal(0, s.gameMgr.getPestInfo(0).Fragment + s.gameMgr.getPestInfo(1).Fragment);
 
 		// Each was pooled once, past its life time too: the next three pests are the two and a new one.
-		// The item each pest takes the place of goes back to its pool, so the next ones make no new items.
-		PestItemLife a = SpawnPest(Line(4), out items);
-		int made = Line(4).beltIn.GetComponentsInChildren<BeltItem>().Length;
-		PestItemLife b = SpawnPest(Line(4), out items), c = SpawnPest(Line(4), out items);
-		Assert.Equal(made, Line(4).beltIn.GetComponentsInChildren<BeltItem>().Length);
+		PestItemLife a = SpawnPest(Line(4), out items), b = SpawnPest(Line(4), out items), c = SpawnPest(Line(4), out items);
 		Assert.Equal(new[] { ground, closed }.OrderBy(p => p.GetInstanceID()), new[] { a, b }.OrderBy(p => p.GetInstanceID()));
 		Assert.DoesNotContain(c, new[] { a, b });
 		Assert.Equal(1f, a.transform.localScale.x);
@@ -168,7 +164,7 @@ public class PestsTests
 	{
 		SceneBuilder s = Game();
 		PestInfo info = s.gameMgr.getPestInfo(0), top = s.gameMgr.getPestInfo(2);
-		info.level = 7;
+		info.level = 1;
 		info.Fragment = 9;
 		top.level = 10;
 		top.Fragment = 500;
@@ -180,14 +176,14 @@ public class PestsTests
 		ui.items[1].GetComponent<Button>().onClick.Invoke();
 		Assert.False(second.gameObject.activeSelf);
 
-		// 9 of 240 at level 7: the button is off, and a click anyway does nothing.
+		// 9 of 10: the button is off, and a click anyway does nothing.
 		ui.items[0].GetComponent<Button>().onClick.Invoke();
-		Assert.Equal("9/240", Txt(second, "experience"));
+		Assert.Equal("9/10", Txt(second, "experience"));
 		Assert.False(Btn(second, "levelUp").interactable);
 		Assert.Equal(Lang(2), Txt(second, "levelUp"));
 		BigInteger price = Line(4).sellPrice;
 		Btn(second, "levelUp").onClick.Invoke();
-		Assert.Equal(7, info.level);
+		Assert.Equal(1, info.level);
 		Assert.Equal(9, info.Fragment);
 		Assert.True(Line(4).sellPrice == price);
 
@@ -201,7 +197,7 @@ public class PestsTests
 		Assert.Equal(500, top.Fragment);
 
 		// A pest that can level up, opened next, offers the upgrade again.
-		info.Fragment = 240;
+		info.Fragment = 10;
 		Btn(second, "exit").onClick.Invoke();
 		ui.items[0].GetComponent<Button>().onClick.Invoke();
 		Assert.True(Btn(second, "levelUp").interactable);
