@@ -89,7 +89,7 @@ public class LinesTests
 		Engine line = Line(id);
 		Transform row = line.beltOut.iceCream is IceCreamBlock block ? block.moveBottomTr : ((IceCreamTwoBlock)line.beltOut.iceCream).moveBottomTr;
 		float home = row.position.x;
-		while (row.position.x > home - 0.05f)
+		for (int i = 0; i < 2000 && row.position.x > home - 0.05f; i++)
 			StandIn.Step();
 
 		// Two nozzles made this batch; the ad's ten levels (to 30) bring a third for the next one.
@@ -98,7 +98,7 @@ public class LinesTests
 		s.gameUIMgr.uiTipPanel.transform.Find("PanelInfo/ADSAndDiamondButton/ADSButton").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal(30, line.getInfo().lv);
 		int sold = line.sellCount;
-		while (line.sellCount == sold)
+		for (int i = 0; i < 2000 && line.sellCount == sold; i++)
 			StandIn.Step();
 		StandIn.Run(0.6f);
 		Assert.Equal(2, System.Array.FindAll(line.engineUI.GetComponentsInChildren<FlyGold>(), f => f.transform.position.x < 9999).Length);
