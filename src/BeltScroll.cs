@@ -755,19 +755,19 @@ public class BeltScroll : MonoBehaviour
 
     public void creatPestItemPrefab(string pName)
     {
-        PrefabPool otr = new PrefabPool(Resources.Load<Transform>("Prefabs/UI/" + pName));
+        PrefabPool prefabPool = new PrefabPool(Resources.Load<Transform>("Prefabs/UI/" + pName));
     }
 
     public void createPoolPrefab(string pbName)
     {
-        PrefabPool otr = new PrefabPool(Resources.Load<Transform>("Prefabs/emoji/" + pbName));
+        PrefabPool prefabPool = new PrefabPool(Resources.Load<Transform>("Prefabs/emoji/" + pbName));
 
         // The pool gets its prefab only once, so calling again with the same name adds no
         // duplicate.
-        if (!beltPool._perPrefabPoolOptions.Contains(otr))
+        if (!beltPool._perPrefabPoolOptions.Contains(prefabPool))
         {
-            otr.prefab.name = "" + pbName;
-            beltPool._perPrefabPoolOptions.Add(otr);
+            prefabPool.prefab.name = pbName;
+            beltPool._perPrefabPoolOptions.Add(prefabPool);
             beltPool.CreatePrefabPool(beltPool._perPrefabPoolOptions[beltPool._perPrefabPoolOptions.Count - 1]);
         }
     }

@@ -12,8 +12,8 @@ public class BuffItem : MonoBehaviour
 	int totalTime;
 	[HideInInspector] public EventBuffInfo info;
 
-	int h;
-	int s;
+	int minutes;
+	int seconds;
 
 
 	void Awake()
@@ -84,24 +84,24 @@ public class BuffItem : MonoBehaviour
 
 	void updateTime()
 	{
-		// h holds minutes here, so 125 seconds reads "02:05".
-		h = info.times / 60;
-		s = info.times % 60;
-		if (h < 10 && s < 10)
+		// 125 seconds reads "02:05".
+		minutes = info.times / 60;
+		seconds = info.times % 60;
+		if (minutes < 10 && seconds < 10)
 		{
-			timeTxt.text = "0" + h + ":0" + s;
+			timeTxt.text = "0" + minutes + ":0" + seconds;
 		}
-		else if (h < 10)
+		else if (minutes < 10)
 		{
-			timeTxt.text = "0" + h + ":" + s;
+			timeTxt.text = "0" + minutes + ":" + seconds;
 		}
-		else if (s < 10)
+		else if (seconds < 10)
 		{
-			timeTxt.text = "" + h + ":0" + s;
+			timeTxt.text = "" + minutes + ":0" + seconds;
 		}
 		else
 		{
-			timeTxt.text = "" + h + ":" + s;
+			timeTxt.text = "" + minutes + ":" + seconds;
 		}
 	}
 

@@ -339,8 +339,8 @@ public class CommonTipUI : BaseUI
 			}
 			
 			btnEarnVip.Find("Text").GetComponent<Text>().text = "VIP " + mul + "x";
-            BigInteger bg = goldNum * (curTipType == TipType.offLineTip ? 3 : 2);
-			btnEarnBgVip.Find("earnTxt").GetComponent<Text>().text = GameMgr.getInst().getUnitOnePointString(bg);
+            BigInteger vipGold = goldNum * (curTipType == TipType.offLineTip ? 3 : 2);
+			btnEarnBgVip.Find("earnTxt").GetComponent<Text>().text = GameMgr.getInst().getUnitOnePointString(vipGold);
 		}
 		else
 		{

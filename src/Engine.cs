@@ -133,13 +133,13 @@ public class Engine : MonoBehaviour {
 	public void loadTexture(){
 		// The sprite swap waits 0.3 seconds before running.
 		DOTween.Sequence ().AppendInterval (0.3f).AppendCallback (delegate {
-			// num1 is the colour row and num2 the machine style, cycling every 3 and every 9 ids;
-			// e.g. id 5 gives num1 = 1, num2 = 1. switchSprites must have at most 7 entries to fit
-			// the third dimension.
-			int num1 = (id - 1) % 3;
-			int num2 = (id - 1) / 3 % 3;
+			// styleIndex is the machine style and colorIndex the colour row, cycling every 3 and every 9
+			// ids; e.g. id 5 gives styleIndex = 1, colorIndex = 1. switchSprites must have at most 7
+			// entries to fit the third dimension.
+			int styleIndex = (id - 1) % 3;
+			int colorIndex = (id - 1) / 3 % 3;
 			for (int i = 0; i < switchSprites.Length; i++) {
-				string spriteName = switchSpritesName [num1, num2, i];
+				string spriteName = switchSpritesName [styleIndex, colorIndex, i];
 				// Empty names mark slots that keep their current sprite.
 				if (spriteName != string.Empty) {
 					switchSprites [i].sprite = CommonWorkFlow.PPTextureManage.getInstance ().LoadAtlasSprite ("engine", spriteName);
@@ -431,19 +431,19 @@ public class Engine : MonoBehaviour {
 		// Reuses the oldest parked coin first; a new one is instantiated only when the pool is
 		// empty.
 		if (poolFlyGold.Count > 0) {
-			FlyGold mechanismTR = poolFlyGold [0];
+			FlyGold flyGold = poolFlyGold [0];
 			poolFlyGold.RemoveAt (0);
-			return mechanismTR;
+			return flyGold;
 		}
 		Transform flyTR = GameObject.Instantiate<Transform>(BeltScroll.getInst().flyGoldTr);
         flyTR.SetParent(engineUI.transform, false);
 		return flyTR.GetComponent<FlyGold>();
 	}
-	public void addPoolFlyGold(FlyGold mechanism){
+	public void addPoolFlyGold(FlyGold flyGold){
 		// Pooled coins are parked far off screen instead of being deactivated.
-		mechanism.transform.position = new Vector3 (10000, 0, 0);
+		flyGold.transform.position = new Vector3 (10000, 0, 0);
 		
-		poolFlyGold.Add (mechanism);
+		poolFlyGold.Add (flyGold);
 	}
 	public Mechanism createInItemToBeltIn(Vector2 pos){
 		Mechanism mechanism = null;
@@ -522,18 +522,18 @@ public class Engine : MonoBehaviour {
 	public void createOutItemToBeltOut(Vector2 pos,int num,int type=0){
 		Mechanism mechanism = null;
 		string name = string.Empty;
-		int num1 = 0;
+		int prefabIndex = 0;
 		for (int i = 0; i < num; i++) {
 			if (type == 0) {
 				name = itemOutName;
-				num1 = 0;
+				prefabIndex = 0;
 			} else {
 				name = itemOutCreamName;
 				// Cream outputs use a distinct prefab per index, pooled only for 0 to 2, so num
 				// above 3 asks for unpooled names.
-				num1 = i;
+				prefabIndex = i;
 			}
-			mechanism = MyPool.getInst ().getPoolItem (name + num1, beltOut.transform);
+			mechanism = MyPool.getInst ().getPoolItem (name + prefabIndex, beltOut.transform);
 
 			mechanism.transform.position = pos + new Vector2 (UnityEngine.Random.Range (-0.22f, 0.22f), UnityEngine.Random.Range (0, -0.3f));
 
@@ -553,16 +553,16 @@ public class Engine : MonoBehaviour {
 		tmplst.Clear ();
 		Mechanism mechanism = null;
 		string name = string.Empty;
-		int num1 = 0;
+		int prefabIndex = 0;
 		for (int i = 0; i < num; i++) {
 			if (type == 0) {
 				name = itemOutName;
-				num1 = 0;
+				prefabIndex = 0;
 			} else {
 				name = itemOutCreamName;
-				num1 = i;
+				prefabIndex = i;
 			}
-			mechanism = MyPool.getInst ().getPoolItem (name + num1, beltOut.transform);
+			mechanism = MyPool.getInst ().getPoolItem (name + prefabIndex, beltOut.transform);
 
 			mechanism.transform.eulerAngles = new Vector3 (0, 0, UnityEngine.Random.Range (0, 360));
 
@@ -577,18 +577,18 @@ public class Engine : MonoBehaviour {
 	public void createOutItemToBeltOut(Vector2 pos,int num){
 		Mechanism mechanism = null;
 		string name = string.Empty;
-		int num1 = 0;
+		int prefabIndex = 0;
 		for (int i = 0; i < num; i++) {
 			// The choice depends on alreadyCreateNum, which this method does not change, so every
 			// item in one call comes from the same pool.
 			if (alreadyCreateNum % 2 == 0) {
 				name = itemOutName;
-				num1 = 0;
+				prefabIndex = 0;
 			}else{
 				name = itemOutCreamName;
-				num1 = i;
+				prefabIndex = i;
 			}
-			mechanism = MyPool.getInst ().getPoolItem (name + num1, beltOut.transform);
+			mechanism = MyPool.getInst ().getPoolItem (name + prefabIndex, beltOut.transform);
 
 			mechanism.transform.position = pos + new Vector2(UnityEngine.Random.Range(-0.22f, 0.22f), UnityEngine.Random.Range(0f, -0.3f));
 		

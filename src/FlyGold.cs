@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class FlyGold : MonoBehaviour {
 
-	private float toPos;
+	private float curY;
 	private float topY = 100;
 	private float distance =70;
     public float delayTime =0.6f;
@@ -30,13 +30,13 @@ public class FlyGold : MonoBehaviour {
 		{
 			txt.color = new Color(1, 0.28f, 0.28f);
 		}
-		toPos = rectTransform.anchoredPosition.y;
-		topY = toPos + distance;
+		curY = rectTransform.anchoredPosition.y;
+		topY = curY + distance;
 		transform.localScale = Vector2.one * 1.65f;
 		// Pops from 1.65 to 2.5 with overshoot while the text rises.
 		transform.DOScale(2.5f, 0.28f).SetEase(Ease.OutBack);
-		DOTween.To(() => toPos, x => toPos = x,topY, delayTime).OnUpdate(delegate () {
-            rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, toPos);
+		DOTween.To(() => curY, x => curY = x,topY, delayTime).OnUpdate(delegate () {
+            rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, curY);
         }).SetEase(Ease.OutCubic).SetUpdate(true).OnComplete(delegate ()
         {
             // The callback runs 0.4 seconds after the rise ends; the whole run ignores time scale.

@@ -403,9 +403,9 @@ public class GameMgr : MonoBehaviour {
 	}
 
 	void clearAdsNumByLevelUp() {
-		foreach (var value in engineDic.Values)
+		foreach (var info in engineDic.Values)
 		{
-			value.unlockAdsNum = 0;
+			info.unlockAdsNum = 0;
 		}
 	}
 
@@ -490,9 +490,9 @@ public class GameMgr : MonoBehaviour {
 
 	public int getUnlockEngineNum() {
 		int num = 0;
-		foreach (var value in engineDic.Values)
+		foreach (var info in engineDic.Values)
 		{
-			if (value.state == 2)
+			if (info.state == 2)
 			{
 				num++;
 			}
@@ -665,40 +665,40 @@ public class GameMgr : MonoBehaviour {
 	}
 
 	public BigInteger getSellPrice(int id, int lv, int rebirthLv = 0) {
-		BigInteger tmp = 1;
+		BigInteger basePrice = 1;
 		if (id == 1)
 		{
 			// For id 1 the price is computed in int before the conversion. For lv 2: (150/3)=50,
 			// then *100*1/100 = 50 at a scale of 100 with no rebirth. Each rebirth level
 			// multiplies the price by 4.
-			tmp = (BigInteger)((50 * lv + 50) / 3 * globalSellScale * (int)Mathf.Pow(4, rebirthLv) / 100);
+			basePrice = (BigInteger)((50 * lv + 50) / 3 * globalSellScale * (int)Mathf.Pow(4, rebirthLv) / 100);
 		}
 		else
 		{
 			// Belt id adds a factor of 10^(id-1) and is computed in BigInteger, so it does not
 			// overflow the way the id-1 path could.
-			tmp = ((BigInteger)(50 * lv + 50) * new BigInteger("10", 10).pow(id-1) / 3 ) *  globalSellScale *  (int)Mathf.Pow(4, rebirthLv) / 100;
+			basePrice = ((BigInteger)(50 * lv + 50) * new BigInteger("10", 10).pow(id-1) / 3 ) *  globalSellScale *  (int)Mathf.Pow(4, rebirthLv) / 100;
 		}
         
-		BigInteger tmp2 = 0;
+		BigInteger price = 0;
 		if (Config.CurrentProfit > 0)
 		{
 			// The fragment bonus is applied as a whole per-mille multiplier: an earnings sum of
 			// 0.05 multiplies by 1050/1000.
-			tmp2 = Mutil(id, tmp, new BigInteger((int)((1f + fragmentPrice) * 1000)));
+			price = Mutil(id, basePrice, new BigInteger((int)((1f + fragmentPrice) * 1000)));
 			// The current profit bonus is added on top in thousandths, after the fragment bonus.
-			tmp2 += tmp2 * (int)(Config.CurrentProfit * 1000) / 1000;
+			price += price * (int)(Config.CurrentProfit * 1000) / 1000;
 		}
 		else
 		{
-			tmp2 = Mutil(id, tmp, new BigInteger((int)((1f + fragmentPrice) * 1000)));
+			price = Mutil(id, basePrice, new BigInteger((int)((1f + fragmentPrice) * 1000)));
 		}
-		return tmp2;
+		return price;
 	}
 
-	public BigInteger Mutil(int id, BigInteger num1, BigInteger num2)
+	public BigInteger Mutil(int id, BigInteger amount, BigInteger perMille)
 	{
-		return (num1 * num2 / 1000);
+		return (amount * perMille / 1000);
 	}
 
 	public BigInteger getOffLineGold(int times) {
@@ -1067,12 +1067,12 @@ public class GameMgr : MonoBehaviour {
 
 	string tmpStr;
 	public string getUnitString(BigInteger bigNum) {
-		int tmp = 0;
+		int skippedUnits = 0;
 		// Repeatedly drops six digits (two unit steps) while the value exceeds 10^12, so ToString
-		// stays short; tmp counts how many unit entries were skipped.
+		// stays short.
 		while(bigNum > 1000000000000) {
 			bigNum /= 1000000;
-			tmp += 2;
+			skippedUnits += 2;
 		}
 		tmpStr = bigNum.ToString();
 		// Unit index from the digit count of what remains: 1-3 digits give 0, 4-6 give 1, 7-9 give
@@ -1080,23 +1080,23 @@ public class GameMgr : MonoBehaviour {
 		int bigUnitIndex = Mathf.CeilToInt(tmpStr.Length * 1.0f / 3) - 1;
 		// When the combined index passes the end of unitLst, the plain digits are returned with no
 		// suffix.
-		if (bigUnitIndex + tmp >= unitLst.Count) {
+		if (bigUnitIndex + skippedUnits >= unitLst.Count) {
 			Debug.LogWarning(">>>>>>>>>>>>>>>out range max unit!!!!!!!!!!!!");
 			return tmpStr;
 		}
-		tmpStr = tmpStr.Substring(0, tmpStr.Length - bigUnitIndex * 3) + unitLst[bigUnitIndex + tmp];
+		tmpStr = tmpStr.Substring(0, tmpStr.Length - bigUnitIndex * 3) + unitLst[bigUnitIndex + skippedUnits];
 		return tmpStr;
 	}
 
 	public string getUnitOnePointString(BigInteger bigNum) {
-		int tmp = 0;
+		int skippedUnits = 0;
 		while(bigNum > 1000000000000) {
 			bigNum /= 1000000;
-			tmp += 2;
+			skippedUnits += 2;
 		}
 		tmpStr = bigNum.ToString();
 		int bigUnitIndex = Mathf.CeilToInt(tmpStr.Length * 1.0f / 3) - 1;
-		if (bigUnitIndex + tmp >= unitLst.Count) {
+		if (bigUnitIndex + skippedUnits >= unitLst.Count) {
 			Debug.LogWarning(">>>>>>>>>>>>>>>out range max unit!!!!!!!!!!!!");
 			return tmpStr;
 		}
@@ -1109,18 +1109,18 @@ public class GameMgr : MonoBehaviour {
 			tmpStr = tmpStr.Substring(0, tmpStr.Length - bigUnitIndex * 3 + 1);
 			tmpStr = tmpStr.Substring(tmpStr.Length - 1, 1) == "0" ? tmpStr.Substring(0, tmpStr.Length - 1) : tmpStr.Insert(tmpStr.Length - 1, ".");
 		}
-		return tmpStr + unitLst[bigUnitIndex + tmp];
+		return tmpStr + unitLst[bigUnitIndex + skippedUnits];
 	}
 
 	public string getUnitMorePointString(BigInteger bigNum, int pointNum = 3) {
-		int tmp = 0;
+		int skippedUnits = 0;
 		while(bigNum > 1000000000000) {
 			bigNum /= 1000000;
-			tmp += 2;
+			skippedUnits += 2;
 		}
 		tmpStr = bigNum.ToString();
 		int bigUnitIndex = Mathf.CeilToInt(tmpStr.Length * 1.0f / 3) - 1;
-		if (bigUnitIndex + tmp >= unitLst.Count) {
+		if (bigUnitIndex + skippedUnits >= unitLst.Count) {
 			Debug.LogWarning(">>>>>>>>>>>>>>>out range max unit!!!!!!!!!!!!");
 			return tmpStr;
 		}
@@ -1144,7 +1144,7 @@ public class GameMgr : MonoBehaviour {
 				}
 			}
 		}
-		return tmpStr + unitLst[bigUnitIndex + tmp];
+		return tmpStr + unitLst[bigUnitIndex + skippedUnits];
 	}
 
 	public string getUnitSpaceString(BigInteger bigNum, int needUnitNum) {
@@ -1313,7 +1313,7 @@ public class GameMgr : MonoBehaviour {
 
     public string CDforBonus = string.Empty;
 
-	TimeSpan ts;
+	TimeSpan bonusSpan;
 	void LoopShopBonusAdsItem()
 	{
 		// Counts down once per scheduled second; Start and AddBuff each begin a chain that
@@ -1324,16 +1324,16 @@ public class GameMgr : MonoBehaviour {
 			Config._AllBuff["Bonus"] = 0;
 			return;
 		}
-		ts = TimeSpan.FromSeconds(Config._AllBuff["Bonus"]);
+		bonusSpan = TimeSpan.FromSeconds(Config._AllBuff["Bonus"]);
 		// Hours include whole days, so the text reads as hours:minutes:seconds with no zero
 		// padding.
-		CDforBonus = (ts.Days*24+ts.Hours) + ":" + ts.Minutes + ":" + ts.Seconds;
+		CDforBonus = (bonusSpan.Days*24+bonusSpan.Hours) + ":" + bonusSpan.Minutes + ":" + bonusSpan.Seconds;
 		GameMgr.getInst().mLogicScheduler.Schedule(LoopShopBonusAdsItem, 1,"LoopShopBonusAdsItem");
 	}
 
 	public string CDforDiamond = string.Empty;
 
-	TimeSpan ts1;
+	TimeSpan diamondSpan;
 	void LoopShopDiamondAdsItem()
 	{
 		Config._AllBuff["Diamond"]--;
@@ -1342,8 +1342,8 @@ public class GameMgr : MonoBehaviour {
 			Config._AllBuff["Diamond"] = 0;
 			return;
 		}
-		ts1 = TimeSpan.FromSeconds(Config._AllBuff["Diamond"]);
-		CDforDiamond = (ts1.Days * 24 + ts1.Hours) + ":" + ts1.Minutes + ":" + ts1.Seconds;
+		diamondSpan = TimeSpan.FromSeconds(Config._AllBuff["Diamond"]);
+		CDforDiamond = (diamondSpan.Days * 24 + diamondSpan.Hours) + ":" + diamondSpan.Minutes + ":" + diamondSpan.Seconds;
 		GameMgr.getInst().mLogicScheduler.Schedule(LoopShopDiamondAdsItem, 1, "LoopShopDiamondAdsItem");
 	}
 

@@ -172,8 +172,8 @@ public class IceCream : Mechanism
 	{
 		// Centres the nozzles on -1.457: with 4 nozzles the first sits at -1.457 - 1.5*0.35 =
 		// -1.982 before screen scaling.
-		float num = -1.457f - (float)(penzuiNum - 1) * gap * 0.5f;
-		num *= screenScale;
+		float firstX = -1.457f - (float)(penzuiNum - 1) * gap * 0.5f;
+		firstX *= screenScale;
 		for (int i = 0; i < 4; i++)
 		{
 			if (i < penzuiNum)
@@ -182,7 +182,7 @@ public class IceCream : Mechanism
 				{
 					penzuilst[i].gameObject.SetActive(true);
 				}
-				penzuilst[i].transform.position = new Vector3(num + scaleGap * (float)i, -3f, 0f);
+				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * (float)i, -3f, 0f);
 				penzuilst[i].transform.localPosition = new Vector3(penzuilst[i].transform.localPosition.x, 0.44f, 0f);
 			}
 			else if (penzuilst[i].gameObject.activeSelf)
@@ -228,9 +228,9 @@ public class IceCream : Mechanism
 				{
 					// Iterates backwards because each cone is removed from producingLst inside the
 					// loop.
-					for (int num = producingLst.Count - 1; num >= 0; num--)
+					for (int j = producingLst.Count - 1; j >= 0; j--)
 					{
-						OneIceCream oc = producingLst[num];
+						OneIceCream oc = producingLst[j];
 						oc.startMove(delegate
 						{
 							if (oc.isSupper())
@@ -256,9 +256,9 @@ public class IceCream : Mechanism
 					moveIn();
 				}
 			}, engine.creamAniName, ani_create, ani_daiji);
-			producingLst[i].moveUp(delegate(int creamState)
+			producingLst[i].moveUp(delegate(int state)
 			{
-				if (creamState == 0)
+				if (state == 0)
 				{
 					upNum++;
 					if (upNum == count)

@@ -138,8 +138,8 @@ public class IceCreamBlock : Mechanism
 
 	private void setPenzui()
 	{
-		float num = -1.4f - (float)(penzuiNum - 1) * gap * 0.5f;
-		num *= screenScale;
+		float firstX = -1.4f - (float)(penzuiNum - 1) * gap * 0.5f;
+		firstX *= screenScale;
 		for (int i = 0; i < 4; i++)
 		{
 			if (i < penzuiNum)
@@ -148,7 +148,7 @@ public class IceCreamBlock : Mechanism
 				{
 					penzuilst[i].gameObject.SetActive(true);
 				}
-				penzuilst[i].transform.position = new Vector3(num + scaleGap * (float)i, -3f, 0f);
+				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * (float)i, -3f, 0f);
 				penzuilst[i].transform.localPosition = new Vector3(penzuilst[i].transform.localPosition.x, 1.16f, 0f);
 			}
 			else if (penzuilst[i].gameObject.activeSelf)
@@ -160,12 +160,12 @@ public class IceCreamBlock : Mechanism
 		startX = penzuilst[0].transform.position.x;
 		for (int j = 0; j < penzuiNum; j++)
 		{
-			Transform transform;
+			Transform creamTr;
 			if (j >= iceCreamAniLst.Count)
 			{
-				transform = MyPool.getInst().getNewCreamAni(engine.creamAniName);
-				transform.SetParent(moveBottomTr, true);
-				ControlAnimation controlAnimation = transform.GetComponent<ControlAnimation>();
+				creamTr = MyPool.getInst().getNewCreamAni(engine.creamAniName);
+				creamTr.SetParent(moveBottomTr, true);
+				ControlAnimation controlAnimation = creamTr.GetComponent<ControlAnimation>();
 				// The first fill animation to finish starts the belt moving out; later completions
 				// in the same batch are ignored until aniFinishNum is reset on sale.
 				controlAnimation.init(delegate(int state)
@@ -182,21 +182,21 @@ public class IceCreamBlock : Mechanism
 					}
 				});
 				controlAnimation.play(ani_daiji);
-				transform.localPosition = new Vector3(transform.localPosition.x, 0.78f, transform.localPosition.z);
+				creamTr.localPosition = new Vector3(creamTr.localPosition.x, 0.78f, creamTr.localPosition.z);
 				iceCreamAniLst.Add(controlAnimation);
 			}
 			else
 			{
-				transform = iceCreamAniLst[j].transform;
+				creamTr = iceCreamAniLst[j].transform;
 			}
 			// Aligns each cream with its nozzle; z of 2 places it behind the nozzle graphics.
-			transform.position = new Vector3(penzuilst[j].position.x, transform.position.y, 2f);
+			creamTr.position = new Vector3(penzuilst[j].position.x, creamTr.position.y, 2f);
 		}
 		// Surplus creams from a higher nozzle count are destroyed from the end of the list.
-		int num2 = iceCreamAniLst.Count - penzuiNum;
-		if (num2 > 0)
+		int surplus = iceCreamAniLst.Count - penzuiNum;
+		if (surplus > 0)
 		{
-			for (int k = 0; k < num2; k++)
+			for (int k = 0; k < surplus; k++)
 			{
 				UnityEngine.Object.Destroy(iceCreamAniLst[iceCreamAniLst.Count - 1].gameObject);
 				iceCreamAniLst.RemoveAt(iceCreamAniLst.Count - 1);

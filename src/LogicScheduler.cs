@@ -13,14 +13,14 @@ namespace CommonWorkFlow {
 		private List<ScheduleItem> items = new List<ScheduleItem>();
 
 		// A named key replaces the entry scheduled earlier under it; an empty key never replaces.
-		public void Schedule(Callback callback, float seconds, string _s = "") {
-			if (_s != string.Empty) {
-				UnSchedule(_s);
+		public void Schedule(Callback callback, float seconds, string key = "") {
+			if (key != string.Empty) {
+				UnSchedule(key);
 			}
 			ScheduleItem item = new ScheduleItem();
 			item.callback = callback;
 			item.time = Time.time + seconds;
-			item.key = _s;
+			item.key = key;
 			items.Add(item);
 		}
 

@@ -28,25 +28,25 @@ public class MyPool : MonoBehaviour
 		// Repeated names are ignored; the first prefab stays.
 		if (!poolPrefabs.ContainsKey(pbName))
 		{
-			Transform transform = null;
+			Transform prefab = null;
 			if (id <= 40)
 			{
 				if (pbName == "LitlePest1")
 				{
-					transform = Resources.Load<Transform>("Prefabs/cream/" + pbName);
+					prefab = Resources.Load<Transform>("Prefabs/cream/" + pbName);
 				}
 				else
 				{
-					transform = Resources.Load<Transform>("Prefabs/cream/" + pbName);
+					prefab = Resources.Load<Transform>("Prefabs/cream/" + pbName);
 				}
 			}
 			else
 			{
 				// Ids above 40 use the name's last two characters, e.g. "abc12" loads
 				// "emoji1_2_12".
-				transform = Resources.Load<Transform>("Prefabs/cream/emoji1_2_" + pbName.Substring(pbName.Length - 2));
+				prefab = Resources.Load<Transform>("Prefabs/cream/emoji1_2_" + pbName.Substring(pbName.Length - 2));
 			}
-			poolPrefabs.Add(pbName, transform);
+			poolPrefabs.Add(pbName, prefab);
 			pools.Add(pbName, new List<Mechanism>());
 		}
 	}
@@ -55,8 +55,8 @@ public class MyPool : MonoBehaviour
 	{
 		if (!poolPrefabs.ContainsKey(pbName))
 		{
-			Transform value = Resources.Load<Transform>("Prefabs/cream/" + preName);
-			poolPrefabs.Add(pbName, value);
+			Transform prefab = Resources.Load<Transform>("Prefabs/cream/" + preName);
+			poolPrefabs.Add(pbName, prefab);
 			pools.Add(pbName, new List<Mechanism>());
 		}
 	}
@@ -65,16 +65,15 @@ public class MyPool : MonoBehaviour
 	{
 		if (!poolPrefabs.ContainsKey(pbName))
 		{
-			Transform value = Resources.Load<Transform>("Prefabs/Animation/cream/" + pbName);
-			poolPrefabs.Add(pbName, value);
+			Transform prefab = Resources.Load<Transform>("Prefabs/Animation/cream/" + pbName);
+			poolPrefabs.Add(pbName, prefab);
 			pools.Add(pbName, new List<Mechanism>());
 		}
 	}
 
 	public Transform getNewCreamAni(string name)
 	{
-		Transform transform = Transform.Instantiate(poolPrefabs[name]);
-		return transform;
+		return Transform.Instantiate(poolPrefabs[name]);
 	}
 
 	public Mechanism getPoolItem(string name, Transform parentTr)
@@ -92,11 +91,11 @@ public class MyPool : MonoBehaviour
 				return mechanism;
 			}
 		}
-		Transform transform = Transform.Instantiate(poolPrefabs[name]);
-		transform.SetParent(parentTr);
+		Transform clone = Transform.Instantiate(poolPrefabs[name]);
+		clone.SetParent(parentTr);
 		// Counts up from 1, so every created piece gets a distinct curCout.
 		tototalMechanicsCount++;
-		Mechanism component = transform.GetComponent<Mechanism>();
+		Mechanism component = clone.GetComponent<Mechanism>();
 		component.curCout = tototalMechanicsCount;
 		component.prefabName = name;
 		return component;

@@ -452,12 +452,12 @@ public class PestUI : MonoBehaviour
         for (int a = 0; a < pesetItemNum; a++)
         {
             PestInfo info = GameMgr.getInst().getPestInfo(a);
-            int date = info.tempFragment;
+            int fragment = info.tempFragment;
 
-            if (date != 0)
+            if (fragment != 0)
             {
                 InitPos();
-                outItem[num].Open(date, a);
+                outItem[num].Open(fragment, a);
                 num++;
             }
         }
@@ -541,6 +541,6 @@ public class PestUI : MonoBehaviour
     void LoopUpdateTopPanelInfo()
     {
         UpdateTopPanelInfo();
-        GameMgr.getInst().mLogicScheduler.Schedule(LoopUpdateTopPanelInfo, 1f, _s: "LoopUpdateTopPanelInfo");
+        GameMgr.getInst().mLogicScheduler.Schedule(LoopUpdateTopPanelInfo, 1f, key: "LoopUpdateTopPanelInfo");
     }
 }

@@ -33,9 +33,9 @@ public class UIShopPanel : MonoBehaviour
     private ScrollRect diamondScroll;
     private ScrollRect boostScroll;
     private Button closeButton;
-    private Text toggleText1;
-    private Text toggleText2;
-    private Text toggleText3;
+    private Text bonusToggleText;
+    private Text diamondToggleText;
+    private Text boostToggleText;
     private Text titleText;
     private ShopItem shopItemPrefab;
 
@@ -58,11 +58,11 @@ public class UIShopPanel : MonoBehaviour
         boostContent = boostScroll.transform.Find("Viewport/BoostContent").GetComponent<RectTransform>();
 
         BonusToggle = transform.Find("ShopInfo/ToggleInfo/Bonus").GetComponent<Toggle>();
-        toggleText1 = BonusToggle.transform.Find("Text").GetComponent<Text>();
+        bonusToggleText = BonusToggle.transform.Find("Text").GetComponent<Text>();
         DiamondToggle = transform.Find("ShopInfo/ToggleInfo/Diamond").GetComponent<Toggle>();
-        toggleText2 = DiamondToggle.transform.Find("Text").GetComponent<Text>();
+        diamondToggleText = DiamondToggle.transform.Find("Text").GetComponent<Text>();
         BoostToggle = transform.Find("ShopInfo/ToggleInfo/Boost").GetComponent<Toggle>();
-        toggleText3 = BoostToggle.transform.Find("Text").GetComponent<Text>();
+        boostToggleText = BoostToggle.transform.Find("Text").GetComponent<Text>();
         closeButton = transform.Find("ShopInfo/CloseButton").GetComponent<Button>();
         titleText = transform.Find("ShopInfo/TitleText").GetComponent<Text>();
         
@@ -122,9 +122,9 @@ public class UIShopPanel : MonoBehaviour
 
     private void UpdateText(string str)
     {
-        toggleText1.text = GameDataMgr.getInst().getLanguageTxt(144);
-        toggleText2.text = GameDataMgr.getInst().getLanguageTxt(145);
-        toggleText3.text = GameDataMgr.getInst().getLanguageTxt(146);
+        bonusToggleText.text = GameDataMgr.getInst().getLanguageTxt(144);
+        diamondToggleText.text = GameDataMgr.getInst().getLanguageTxt(145);
+        boostToggleText.text = GameDataMgr.getInst().getLanguageTxt(146);
         titleText.text = GameDataMgr.getInst().getLanguageTxt(143);
     }
 

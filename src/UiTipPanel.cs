@@ -195,39 +195,39 @@ public class UITipPanel : MonoBehaviour
     /// </summary>
     private void loadIcon(gameEventType type)
     {
-        string a = "emoji";
+        string path = "emoji";
 
         switch(type)
         {
             case gameEventType.mysteriousGift:
                 descripts.text = GameDataMgr.getInst().getLanguageTxt(129);
-                a = "bouns_03";
+                path = "bouns_03";
                 break;
             case gameEventType.mysteriousStatue:
-                a = "bouns_05";
+                path = "bouns_05";
                 break;
             case gameEventType.productivityAccelerate:
-                a = "bouns_02";
+                path = "bouns_02";
                 break;
             case gameEventType.superAccelerate:
                 descripts.text = GameDataMgr.getInst().getLanguageTxt(128);
-                a = "bouns_04";
+                path = "bouns_04";
                 break;
             case gameEventType.virusAccelerate:
-                a = "bouns_01";
+                path = "bouns_01";
                 break;
             case gameEventType.none:
                 descripts.text = GameDataMgr.getInst().getLanguageTxt(130);
-                a = "tips_award";
+                path = "tips_award";
                 break;
             case gameEventType.upgrade:
                 descripts.text = GameDataMgr.getInst().getLanguageTxt(132);
-                a = "tips_FreeExp";
+                path = "tips_FreeExp";
                 break;
             default:
                 break;
         }
-        icon.sprite = (Sprite)Resources.Load("Icon/"+a, typeof(Sprite));
+        icon.sprite = (Sprite)Resources.Load("Icon/"+path, typeof(Sprite));
     }
 
     private void SureButtonClick()
