@@ -237,7 +237,6 @@ public class EventUI : MonoBehaviour
 
     private void subscriptionEventUpdate()
     {
-        List<EventBuffInfo> buffLst = GameMgr.getInst().buffLst;
         EventBuffInfo eventBuffInfo = GameMgr.getInst().getEventBuffByType(gameEventType.ads);
         if (GameMgr.getInst().subscriptionState)
         {

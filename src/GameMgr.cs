@@ -291,11 +291,11 @@ public class GameMgr : MonoBehaviour {
 			{
 				if (offLineSecond >= Config.dashboardInfo.duration)
 				{
-					offLineBuffSecond += (int)Config.dashboardInfo.duration;
+					offLineBuffSecond += Config.dashboardInfo.duration;
 				}
 				else
 				{
-					offLineBuffSecond += (int)offLineSecond;
+					offLineBuffSecond += offLineSecond;
 				}
 				// The dashboard boost uses up offline time; once it runs out it is replaced with a
 				// fresh default info.
@@ -441,8 +441,7 @@ public class GameMgr : MonoBehaviour {
 	public float getUpLevelBarValue() {
 		// Progress ratio, with both spent and maximum experience scaled down by expUnit thousands
 		// so that they fit in an int before the float division.
-		float rate = getIntByUnit ( maxExp - needExp, expUnit) * 1.0f / getIntByUnit(maxExp, expUnit);
-		return rate ;
+		return getIntByUnit ( maxExp - needExp, expUnit) * 1.0f / getIntByUnit(maxExp, expUnit);
 	}
 
 	public void upGradeEngine(int id, BeltUpType type, int upLvNum, BigInteger gold) {
@@ -716,8 +715,7 @@ public class GameMgr : MonoBehaviour {
 		if (info != null) {
 			BigInteger tmp = getSellPrice(info.id, info.lv, info.rebirthLv);
 			// Offline gold is price times productivity times seconds, divided by 240.
-			BigInteger num = tmp * getProductivity(info.lv) * times / 240;
-			return num;
+			return tmp * getProductivity(info.lv) * times / 240;
 		} else {
 			return 0;
 		}
@@ -848,7 +846,6 @@ public class GameMgr : MonoBehaviour {
 		// gives none.
 		int tmp = (int)((offlineTime / 3600) / 2 * UnityEngine.Random.Range(0.5f, 1.5f));
 		GetMaxUnLockPestId();
-		int times = tmp;
 		isUnLock();
 		// Fragments are only held back when at least one pest is unlocked; otherwise isGetOffLine
 		// stays false, and a later call can roll again.
@@ -1061,8 +1058,7 @@ public class GameMgr : MonoBehaviour {
 	}
 
 	public BigInteger getBigInteger(int num, int unitNum) {
-		BigInteger tmp = (BigInteger)num * new BigInteger(10).pow(unitNum * 3);
-		return tmp;
+		return (BigInteger)num * new BigInteger(10).pow(unitNum * 3);
 	}
 
 	string tmpStr;
@@ -1178,8 +1174,7 @@ public class GameMgr : MonoBehaviour {
 	public int getIntByUnit(BigInteger bigNum, int unit) {
 		// Whole units after dividing by 1000^unit; IntValue narrows the quotient, so the caller
 		// has to keep unit large enough for the result to fit in an int.
-		int tmp = (bigNum / new BigInteger(10).pow(unit * 3)).IntValue();
-		return tmp;
+		return (bigNum / new BigInteger(10).pow(unit * 3)).IntValue();
 	}
 
     public bool hasRemoveAds()

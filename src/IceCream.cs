@@ -172,7 +172,7 @@ public class IceCream : Mechanism
 	{
 		// Centres the nozzles on -1.457: with 4 nozzles the first sits at -1.457 - 1.5*0.35 =
 		// -1.982 before screen scaling.
-		float firstX = -1.457f - (float)(penzuiNum - 1) * gap * 0.5f;
+		float firstX = -1.457f - (penzuiNum - 1) * gap * 0.5f;
 		firstX *= screenScale;
 		for (int i = 0; i < 4; i++)
 		{
@@ -182,7 +182,7 @@ public class IceCream : Mechanism
 				{
 					penzuilst[i].gameObject.SetActive(true);
 				}
-				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * (float)i, -3f, 0f);
+				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * i, -3f, 0f);
 				penzuilst[i].transform.localPosition = new Vector3(penzuilst[i].transform.localPosition.x, 0.44f, 0f);
 			}
 			else if (penzuilst[i].gameObject.activeSelf)
@@ -327,7 +327,7 @@ public class IceCream : Mechanism
 					creamState = CreamState.readied;
 					startCreate();
 				}
-			}, startX + scaleGap * (float)j);
+			}, startX + scaleGap * j);
 		}
 	}
 
@@ -353,7 +353,7 @@ public class IceCream : Mechanism
 		{
 			oc.startMove(delegate
 			{
-			}, startX + scaleGap * (float)(waitCreamLst.Count - 1));
+			}, startX + scaleGap * (waitCreamLst.Count - 1));
 		}
 	}
 

@@ -138,7 +138,7 @@ public class IceCreamBlock : Mechanism
 
 	private void setPenzui()
 	{
-		float firstX = -1.4f - (float)(penzuiNum - 1) * gap * 0.5f;
+		float firstX = -1.4f - (penzuiNum - 1) * gap * 0.5f;
 		firstX *= screenScale;
 		for (int i = 0; i < 4; i++)
 		{
@@ -148,7 +148,7 @@ public class IceCreamBlock : Mechanism
 				{
 					penzuilst[i].gameObject.SetActive(true);
 				}
-				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * (float)i, -3f, 0f);
+				penzuilst[i].transform.position = new Vector3(firstX + scaleGap * i, -3f, 0f);
 				penzuilst[i].transform.localPosition = new Vector3(penzuilst[i].transform.localPosition.x, 1.16f, 0f);
 			}
 			else if (penzuilst[i].gameObject.activeSelf)

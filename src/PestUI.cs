@@ -133,7 +133,7 @@ public class PestUI : MonoBehaviour
             PlatformHelper.getInst().jhShow(AdType.VIDEO, () =>
             {
                 //设计事件
-                PlatformHelper.getInst().GADesignEvent("QualityOffline_x2Ads", (int)AdType.VIDEO);
+                PlatformHelper.getInst().GADesignEvent("QualityOffline_x2Ads", AdType.VIDEO);
 
                 GameMgr.getInst().AddFragment(true);
                 closeThirdPanel();
@@ -145,7 +145,7 @@ public class PestUI : MonoBehaviour
             GameUIMgr.getInst().loadingAdsPanel._callback = () =>
             {
                 //设计事件
-                PlatformHelper.getInst().GADesignEvent("QualityOffline_x2Ads", (int)AdType.VIDEO);
+                PlatformHelper.getInst().GADesignEvent("QualityOffline_x2Ads", AdType.VIDEO);
 
                 GameMgr.getInst().AddFragment(true);
                 closeThirdPanel();

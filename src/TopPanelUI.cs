@@ -87,13 +87,13 @@ public class TopPanelUI : MonoBehaviour
                 GameUIMgr.getInst().openTip(TipType.lvUpTip, (state) =>
                 {
                     if (state == 1){
-                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_1Click_Ads",(int)0);
+                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_1Click_Ads",0);
                     }
                     else if(state == 2){
-                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_1Click_Ads",(int)1);
+                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_1Click_Ads",1);
                     }
                     else if(state == 3){
-                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_2Click_Ads",(int)2);
+                        PlatformHelper.getInst().GADesignEvent("PlayerLvUp_NotVIP_2Click_Ads",2);
                     }
                     else if(state == 5){
                         PlatformHelper.getInst().GADesignEvent("PlayerLvUp_IsVIP_Click");
@@ -163,11 +163,11 @@ public class TopPanelUI : MonoBehaviour
             PlatformHelper.getInst().jhShow(2, delegate ()
             {
                 UpgradeByCost();
-                PlatformHelper.getInst().GADesignEvent("FreeExp_AdsShowed",(int)2);
+                PlatformHelper.getInst().GADesignEvent("FreeExp_AdsShowed",2);
             });
         }
         else{
-            PlatformHelper.getInst().GADesignEvent("FreeExp_AdsShowed",(int)0);
+            PlatformHelper.getInst().GADesignEvent("FreeExp_AdsShowed",0);
         }
     }
 
