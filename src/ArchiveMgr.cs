@@ -187,7 +187,7 @@ public class ArchiveMgr : MonoBehaviour
                 EngineInfo eg = new EngineInfo();
                 eg.id = i + 1;
                 eg.lv = 100;
-                eg.state = 2;
+                eg.state = BeltState.unlock;
                 curArchive.engineDic.Add(i + 1, eg);
             }
             curArchive.buffLst = new List<EventBuffInfo>();

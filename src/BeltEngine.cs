@@ -219,7 +219,7 @@ public class BeltEngine : MonoBehaviour
             isAccelerate = false;
 
             var curVelocity = this.velocity;
-            slowDownTween = DOTween.To(() => curVelocity, x => curVelocity = x, preAccelerateSpeed, 1.82f) //降速持续时间
+            slowDownTween = DOTween.To(() => curVelocity, x => curVelocity = x, preAccelerateSpeed, Config.slowDownSpeedTime) //降速持续时间
                 .OnUpdate(() => updateVelocity(curVelocity))
                 .OnComplete(() => updateVelocity(preAccelerateSpeed));
 

@@ -110,7 +110,7 @@ public class BeltLevelUpUI : BaseUI
         rebirthBtn.onClick.AddListener(() =>
         {
             PlatformHelper.getInst().GARebirthEvent(info.rebirthLv + 1, -1);
-            PlatformHelper.getInst().jhShow(2, delegate ()
+            PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
             {
                 PlatformHelper.getInst().GARebirthEvent(info.rebirthLv, 2);
                 ResetEngin();
@@ -274,7 +274,7 @@ public class BeltLevelUpUI : BaseUI
             // rechecked on each one-second refresh.
             if (rebirthBg.gameObject.activeSelf)
             {
-                rebirthBtn.interactable = PlatformHelper.getInst().jhIsReady(2);
+                rebirthBtn.interactable = PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo);
             }
         }
         else
@@ -422,7 +422,7 @@ public class BeltLevelUpUI : BaseUI
 
     void autoClose()
     {
-        if (info.lv >= 100 && info.rebirthLv < 3)
+        if (info.lv >= maxLv && info.rebirthLv < 3)
         {
             close();
         }

@@ -51,7 +51,7 @@ public class BeltUnLockUI : MonoBehaviour
         {
             if (openLv <= GameMgr.getInst().level)
             {
-                info.state = 2;
+                info.state = BeltState.unlock;
                 PlatformHelper.getInst().umengLevel(1, info.id - 1);
                 PlatformHelper.getInst().umengLevel(2, info.id);
 
@@ -89,9 +89,9 @@ public class BeltUnLockUI : MonoBehaviour
         {
 
             PlatformHelper.getInst().GADesignEvent("LineUnlock_Click");
-            if (PlatformHelper.getInst().jhIsReady(2))
+            if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
             {
-                PlatformHelper.getInst().jhShow(2, () =>
+                PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, () =>
                 {
                     info.unlockAdsNum++;
 
@@ -99,7 +99,7 @@ public class BeltUnLockUI : MonoBehaviour
                     // two watched ads unlock the line.
                     if (info.unlockAdsNum >= openLv - GameMgr.getInst().level)
                     {
-                        info.state = 2;
+                        info.state = BeltState.unlock;
                         PlatformHelper.getInst().umengLevel(1, info.id - 1);
                         PlatformHelper.getInst().umengLevel(2, info.id);
 
@@ -150,7 +150,7 @@ public class BeltUnLockUI : MonoBehaviour
                     transform.Find("unlock2").gameObject.SetActive(true);
                 }
             }
-            adsBtnInteractable(PlatformHelper.getInst().jhIsReady(2));
+            adsBtnInteractable(PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo));
             // The needed ad count is one ad for each missing level, as the unlock checks.
             if (GameMgr.getInst().level <= openLv - 2)
             {

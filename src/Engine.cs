@@ -97,7 +97,7 @@ public class Engine : MonoBehaviour {
 		
         // State 2 marks an unlocked line; only then are pools, names and speeds set up, so the
         // item names stay unset for locked lines.
-        if (info != null && info.state == 2) {
+        if (info != null && info.state == BeltState.unlock) {
 			GameUIMgr.getInst().subscriptionUI.setSubscriptionBtn();
 			// Each unlocked line overwrites the max id, so the last one initialised wins.
 			GameMgr.getInst ().maxUnlockEngineID = info.id;
@@ -172,7 +172,7 @@ public class Engine : MonoBehaviour {
 		if (info == null) {
 			return false;
 		}
-		if (info.state != 2) {
+		if (info.state != BeltState.unlock) {
 			return false;
 		}
 		// More than 20 items on the input belt blocks spawning; the first line at level 1 allows
@@ -189,7 +189,7 @@ public class Engine : MonoBehaviour {
 	}
 
 	public bool reachedMaxCount(){
-		return getTotalItemNum() > 20;
+		return getTotalItemNum() > Config.maxNumItem;
 	}
 
 	public void updateMechanism(BeltUpType type){
@@ -403,7 +403,7 @@ public class Engine : MonoBehaviour {
 		},sellCount, 0);
 	}
 	public bool isUnlock(){
-		if (info != null && info.state == 2) {
+		if (info != null && info.state == BeltState.unlock) {
 			return true;
 		}
 		return false;

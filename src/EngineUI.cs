@@ -111,8 +111,8 @@ public class EngineUI : MonoBehaviour
     /// </summary>
     public void ADSButtonListener() {
         PlatformHelper.getInst().GADesignEvent("LineLvUp_AdsBtnClick");
-        if (PlatformHelper.getInst().jhIsReady (2)) {
-            PlatformHelper.getInst ().jhShow (2, new CommonWorkFlow.Callback (() => {
+        if (PlatformHelper.getInst().jhIsReady (eAdsType.RewardVideo)) {
+            PlatformHelper.getInst ().jhShow (eAdsType.RewardVideo, new CommonWorkFlow.Callback (() => {
                 // The level is read inside the callback, so the cap uses the level at the time the
                 // ad ends, not when it was clicked.
                 int num = 0;
@@ -252,7 +252,7 @@ public class EngineUI : MonoBehaviour
             adsUpBtn.gameObject.SetActive(false);
             return;
         }
-        adsUpBtn.interactable = PlatformHelper.getInst().jhIsReady(2);
+        adsUpBtn.interactable = PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo);
         if (adsUpBtn.IsInteractable())
         {
             adsUpBtn.transform.Find("Text").GetComponent<Text>().color = new Color(1, 1, 1);

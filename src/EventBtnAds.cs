@@ -19,9 +19,9 @@ public class EventBtnAds : MonoBehaviour
         eventAdsBtn.onClick.AddListener(delegate ()
         {
             PlatformHelper.getInst().GADesignEvent("x2Buff_" + times + "min_Click");
-            if (PlatformHelper.getInst().jhIsReady(2))
+            if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
             {
-                PlatformHelper.getInst().jhShow(2, delegate ()
+                PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
                 {
                     PlatformHelper.getInst().GADesignEvent("x2Buff_" + times + "min_Ads", 2);
                     EventBuffInfo eventBuffInfo = GameMgr.getInst().getEventBuffByType(gameEventType.ads);

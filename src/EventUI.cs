@@ -102,7 +102,7 @@ public class EventUI : MonoBehaviour
                 }
                 else
                 {
-                        if (PlatformHelper.getInst().jhIsReady(2))
+                        if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
                         {
                              eventBtn.gameObject.SetActive(false);
                              addEventAward(curEventType, GameMgr.getInst().createBuff(curEventType));
@@ -156,9 +156,9 @@ public class EventUI : MonoBehaviour
         }
         else
         {
-                if (PlatformHelper.getInst().jhIsReady(2))
+                if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
                 {
-                    PlatformHelper.getInst().jhShow(2, delegate ()
+                    PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
                     {
                         PlatformHelper.getInst().GABuffEvent(curEventType, 3);
                         addEventAward(curEventType, GameMgr.getInst().createBuff(curEventType));
@@ -347,7 +347,7 @@ public class EventUI : MonoBehaviour
         }
         // Without an ad ready and without a subscription, events stop after the first couple of
         // buff uses and simply wait again.
-        if (!PlatformHelper.getInst().jhIsReady(2) && !GameMgr.getInst().subscriptionState && GameMgr.getInst().useBuffNum>1)
+        if (!PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo) && !GameMgr.getInst().subscriptionState && GameMgr.getInst().useBuffNum>1)
         {
             startEventTime(gapEventTime);
             return;
@@ -448,7 +448,7 @@ public class EventUI : MonoBehaviour
                     {
                         PlatformHelper.getInst().GADesignEvent("RandomEvent5_AdsBtnClick");
                     }
-                },250);
+                },Config.mysteriousStatue_awardTime);
                 break;
             case gameEventType.productivityAccelerate:
                 if (isStart)
@@ -456,27 +456,27 @@ public class EventUI : MonoBehaviour
                     //隐藏时候用的
                     createBuffItem(info);
                     // Extra productivity of 620, cleared by setting 0 in removeBuffItem.
-                    BeltScroll.getInst().setProductivityScale(500 + 120, 0);
+                    BeltScroll.getInst().setProductivityScale(Config.productivityAccelerate_speedScale, 0);
                 }
                 else
                 {
                     createBuffItem(info);
-                    BeltScroll.getInst().setProductivityScale(500 + 120, 0);
+                    BeltScroll.getInst().setProductivityScale(Config.productivityAccelerate_speedScale, 0);
                 }
                 break;
             case gameEventType.superAccelerate:
-                setSuperAccelerate(40);
+                setSuperAccelerate(Config.superAccelerate_time);
                 break;
             case gameEventType.virusAccelerate:
                 if (isStart)
                 {
                     createBuffItem(info);
-                    BeltScroll.getInst().setTmpSpeed(8,7, 2, 10, 0, true);
+                    BeltScroll.getInst().setTmpSpeed(Config.virusAccelerate_SpeedScale, Config.gearSpeed, Config.createIceSpeed, Config.bottomMoveSpeed, 0, true);
                 }
                 else
                 {
                     createBuffItem(info);
-                    BeltScroll.getInst().setTmpSpeed(8, 7, 2, 10, 0, true);
+                    BeltScroll.getInst().setTmpSpeed(Config.virusAccelerate_SpeedScale, Config.gearSpeed, Config.createIceSpeed, Config.bottomMoveSpeed, 0, true);
                 }
                 break;
             case gameEventType.ads:
@@ -484,7 +484,7 @@ public class EventUI : MonoBehaviour
                 createBuffItem(info);
                 // Price scaling is multiplied: this x2 is undone by x0.5 in removeBuffItem, so
                 // every add needs exactly one matching remove.
-                BeltScroll.getInst().setSellPriceScale(2f, 0);
+                BeltScroll.getInst().setSellPriceScale(Config.bottomAds_priceScale, 0);
 				break;
             default:
                 break;
@@ -496,11 +496,11 @@ public class EventUI : MonoBehaviour
         cameraDrrect.enabled = true;
         radialBlurEffect.enabled = true;
         isSupperAccelerate = true;
-        BeltScroll.getInst().setProductivityScale(500 + 150, 0);
+        BeltScroll.getInst().setProductivityScale(Config.superAccelerate_productScale, 0);
         // x3 here is undone by 1/3 when the timer ends; both must stay reciprocal or the price
         // drifts.
-        BeltScroll.getInst().setSellPriceScale(3f, 0);
-        BeltScroll.getInst().setTmpSpeed(8, 7, 2, 10, 0, true);
+        BeltScroll.getInst().setSellPriceScale(Config.supperAccelerate_PriceScale, 0);
+        BeltScroll.getInst().setTmpSpeed(Config.superAccelerate_speedScale, Config.gearSpeed, Config.createIceSpeed, Config.bottomMoveSpeed, 0, true);
         DOTween.Sequence().AppendInterval(supperTime).AppendCallback(delegate ()
         {
             cameraDrrect.enabled = false;
@@ -508,7 +508,7 @@ public class EventUI : MonoBehaviour
             isSupperAccelerate = false;
             BeltScroll.getInst().setProductivityScale(0, 0);
             BeltScroll.getInst().stopTmpSpeed(0, true);
-            BeltScroll.getInst().setSellPriceScale(1f / 3, 0);
+            BeltScroll.getInst().setSellPriceScale(1f / Config.supperAccelerate_PriceScale, 0);
             int num = GameMgr.getInst().superAccelerateNum;
             // Review prompt on every third super accelerate, for example counts 3, 6 and 9.
             if (num > 0 && num % 3 == 0)
@@ -601,7 +601,7 @@ public class EventUI : MonoBehaviour
             eventBtnAds.gameObject.SetActive(true);
             eventBtnAds.updateUI(5);
         }
-        setEventAdsBtnInteractable(PlatformHelper.getInst().jhIsReady(2));
+        setEventAdsBtnInteractable(PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo));
     }
 
     void setEventAdsBtnInteractable(bool b)

@@ -172,7 +172,7 @@ public class GameMgr : MonoBehaviour {
 		maxExp = curLevelInfo.getExp();
 		expUnit = curLevelInfo.expUnit;
 		foreach (EngineInfo info in engineDic.Values) {
-			if (info.state == 2 && info.id > maxUnlockEngineID) {
+			if (info.state == BeltState.unlock && info.id > maxUnlockEngineID) {
 				maxUnlockEngineID = info.id;
 			}
 		}
@@ -185,7 +185,7 @@ public class GameMgr : MonoBehaviour {
 			lastOffLineTime = GameDataUtils.getCurTicks();
 			needExp = curLevelInfo.getExp();
 			EngineInfo info = createEngineInfo(1);
-			info.state = 2;
+			info.state = BeltState.unlock;
 			PlatformHelper.getInst().umengLevel(2, 1);
 			archive.preLoginDay = GameDataUtils.getCurDayString();
 			archive.loginDay = 1;
@@ -241,7 +241,7 @@ public class GameMgr : MonoBehaviour {
 		while(true) {
 			yield return new WaitForSeconds(1);
 			playTime++;
-			if (playTime == 120) {
+			if (playTime == Config.startEvaluateTime) {
 				GameUIMgr.getInst().autoOpenEvaluateUIWait();
 			} else if (playTime == 600) {
 				GameUIMgr.getInst().autoOpenEvaluateUI();
@@ -268,7 +268,7 @@ public class GameMgr : MonoBehaviour {
 		CalculateOfflineInAllBuff(offLineSecond);
 		offLineBuffSecond = offLineSecond;
 		offlineTime = offLineSecond;
-		if (offLineSecond >= 60) {
+		if (offLineSecond >= Config.offlineEarnSecond) {
 			int bufflen = buffLst.Count;
 			// Only the newest ads buff, found by scanning backwards, adds bonus seconds, capped at
 			// the offline duration.
@@ -431,7 +431,7 @@ public class GameMgr : MonoBehaviour {
 	public bool canAdsUpLevel() {
 		// Ad-based level-ups are offered only from level 12 (AllPestId) upward, on multiples of 4,
 		// and only when an ad is ready or a subscription is active.
-		return (PlatformHelper.getInst().jhIsReady(2) || subscriptionState) && level >= AllPestId && level % 4 == 0;
+		return (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo) || subscriptionState) && level >= AllPestId && level % 4 == 0;
 	}
 
 	public bool isMaxUnlockEngine(int id) {
@@ -491,7 +491,7 @@ public class GameMgr : MonoBehaviour {
 		int num = 0;
 		foreach (var info in engineDic.Values)
 		{
-			if (info.state == 2)
+			if (info.state == BeltState.unlock)
 			{
 				num++;
 			}
@@ -504,10 +504,10 @@ public class GameMgr : MonoBehaviour {
 	}
 
 	public bool isCanUnlockEngine(int id) {
-		if (engineDic[id].state != 2) {
+		if (engineDic[id].state != BeltState.unlock) {
 			if (engineDic.ContainsKey(id-1))
 			{
-				if (engineDic[id-1].state == 2)
+				if (engineDic[id-1].state == BeltState.unlock)
 				{
 					return true;
 				}
@@ -542,13 +542,13 @@ public class GameMgr : MonoBehaviour {
 		switch (type)
 		{
 		case gameEventType.mysteriousGift:
-			time = 60;
+			time = Config.mysteriousGift_time;
 			break;
 		case gameEventType.productivityAccelerate:
-			time = 30;
+			time = Config.productivityAccelerate_time;
 			break;
 		case gameEventType.virusAccelerate:
-			time = 60;
+			time = Config.virusAccelerate_time;
 			break;
 		default:
 			return null;
@@ -708,7 +708,7 @@ public class GameMgr : MonoBehaviour {
 		// unlocked, info ends up as the first entry rather than null.
 		for (int i = len - 1; i >= 0; --i) {
 			info = engines[i];
-			if (info.state == 2) {
+			if (info.state == BeltState.unlock) {
 				break;
 			}
 		}
@@ -743,7 +743,7 @@ public class GameMgr : MonoBehaviour {
 		float num = 0;
 		for (int i = len - 1; i >= 0; --i) {
 			info = engines[i];
-			if (info.state == 2) {
+			if (info.state == BeltState.unlock) {
 				num += info.rebirthLv;
 			}
 		}

@@ -205,7 +205,7 @@ public class GameUIMgr : MonoBehaviour
     {
         int addtime = GameMgr.getInst().offLineSecond;
         int addBuffTime = GameMgr.getInst().offLineBuffSecond;
-        if (GameMgr.getInst().offLineSecond >= 60)
+        if (GameMgr.getInst().offLineSecond >= Config.offlineEarnSecond)
         {
 
             if (addtime > ArchiveMgr.getInst().MoneyOfflineLimiteTime)
@@ -288,7 +288,7 @@ public class GameUIMgr : MonoBehaviour
 
     private void autoOpenSubscriptionUI()
     {
-        if (GameMgr.getInst().maxUnlockEngineID >= 4 && GameMgr.getInst().loginNum >= 10000 && GameMgr.getInst().loginNum % 3 == 0)
+        if (GameMgr.getInst().maxUnlockEngineID >= 4 && GameMgr.getInst().loginNum >= Config.startSubscriptionLoginNum && GameMgr.getInst().loginNum % 3 == 0)
         {
         }
 
@@ -311,7 +311,7 @@ public class GameUIMgr : MonoBehaviour
             return;
         }
         // Under 120 of play time, the request is held until autoOpenEvaluateUIWait is called.
-        if (GameMgr.getInst().playTime < 120)
+        if (GameMgr.getInst().playTime < Config.startEvaluateTime)
         {
             haveWaitEvaluate = true;
             return;

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class IceCream : Mechanism
 {
-	private int consumeItemNum = 6;
+	private int consumeItemNum = Config.consumeItemCreateIce;
 
 	private CreamState creamState;
 
@@ -143,13 +143,13 @@ public class IceCream : Mechanism
 			penzuiNum = GameMgr.getInst().getPenZuiNum(lv);
 			// Each nozzle costs 6 material per batch, so 3 nozzles need 18 before producing() can
 			// start.
-			consumeItemNum = 6 * penzuiNum;
+			consumeItemNum = Config.consumeItemCreateIce * penzuiNum;
 			// Positive when the level added nozzles since the last layout; the layout is deferred
 			// until the belt is back in moveIn if a batch is running.
 			waitingNewCreamPos = penzuiNum - prePenzuiNum;
-			// Relayout only while creamState is still its default value, so cones already under
+			// Relayout only while creamState is still readied, so cones already under
 			// the nozzles are not left misaligned.
-			if (creamState == default(CreamState) && waitingNewCreamPos != 0)
+			if (creamState == CreamState.readied && waitingNewCreamPos != 0)
 			{
 				setLight(penzuiNum);
 				setPenzui();
@@ -236,7 +236,7 @@ public class IceCream : Mechanism
 							if (oc.isSupper())
 							{
 								// A bonus cone sells as 6 units instead of 1.
-								engine.sellItem(6, 1);
+								engine.sellItem(Config.supperCreamPriceScale, 1);
 							}
 							else
 							{
@@ -367,7 +367,7 @@ public class IceCream : Mechanism
 		{
 			slowDownTween2.Kill(true);
 		}
-		aniAddSpeed = 3f;
+		aniAddSpeed = Config.aniAddSpeed;
 		// Boost is relative to the stored base speed, so repeated calls do not compound.
 		bottomSpeed = preBottomMoveVelocity + num * 3f;
 		changeBottomSpeed();

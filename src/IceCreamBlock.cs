@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class IceCreamBlock : Mechanism
 {
-	private int consumeItemNum = 6;
+	private int consumeItemNum = Config.consumeItemCreateIce;
 
 	private CreamState creamState;
 
@@ -127,7 +127,7 @@ public class IceCreamBlock : Mechanism
 		}
 		int lv = engine.getInfo().lv;
 		penzuiNum = GameMgr.getInst().getPenZuiNum(lv);
-		consumeItemNum = 6 * penzuiNum;
+		consumeItemNum = Config.consumeItemCreateIce * penzuiNum;
 		waitingNewCreamPos = penzuiNum - curPenzuiNum;
 		if (creamState == CreamState.readied && waitingNewCreamPos != 0)
 		{
@@ -256,7 +256,7 @@ public class IceCreamBlock : Mechanism
 		{
 			slowDownTween2.Kill(true);
 		}
-		aniAddSpeed = 3f;
+		aniAddSpeed = Config.aniAddSpeed;
 		// bottomSpeedOffset is applied here and in setVelocity so every speed path scales the belt
 		// equally.
 		bottomSpeed = (preBottomMoveVelocity + num * 3f) * bottomSpeedOffset;
@@ -311,7 +311,7 @@ public class IceCreamBlock : Mechanism
 			if (isSupper)
 			{
 				// The batch's curPenzuiNum items are sold at once, each worth 6 when it is a bonus batch.
-				engine.sellItem(6, curPenzuiNum);
+				engine.sellItem(Config.supperCreamPriceScale, curPenzuiNum);
 			}
 			else
 			{
@@ -319,7 +319,7 @@ public class IceCreamBlock : Mechanism
 			}
 			creamState = CreamState.moveIn;
 			// Return point for the belt, scaled to match the nozzle layout.
-			targetX = -1.4f * screenScale;
+			targetX = bottomOriX * screenScale;
 			aniFinishNum = 0;
 			for (int i = 0; i < iceCreamAniLst.Count; i++)
 			{

@@ -43,7 +43,7 @@ public class IceCreamTwoBlock : Mechanism
     /// <summary>
     /// Material per batch: six per nozzle, so 4 nozzles need 24 before producing starts.
     /// </summary>
-    private int consumeItemNum = 6;
+    private int consumeItemNum = Config.consumeItemCreateIce;
 
     private System.Collections.Generic.List<Transform> penzuiEngineParentLst = new System.Collections.Generic.List<Transform>();
 
@@ -124,7 +124,7 @@ public class IceCreamTwoBlock : Mechanism
         if (engine.getInfo() == null) return;
         int newLv = engine.getInfo().lv;
         penzuiNum = GameMgr.getInst().getPenZuiNum(newLv);
-        consumeItemNum = 6 * penzuiNum;
+        consumeItemNum = Config.consumeItemCreateIce * penzuiNum;
         waitingNewCreamPos = penzuiNum - curPenzuiNum;
 
         if (creamState == CreamState.readied 
@@ -305,7 +305,7 @@ public class IceCreamTwoBlock : Mechanism
         {
             slowDownTween2.Kill(true);
         }
-        aniAddSpeed = 3;
+        aniAddSpeed = Config.aniAddSpeed;
         // Boosted belt speed is the saved base plus three times num, times the offset; e.g. base
         // 0.5, num 1 gives 3.5.
         bottomSpeed = (preBottomMoveVelocity + num * 3) * bottomSpeedOffset;
@@ -362,12 +362,12 @@ public class IceCreamTwoBlock : Mechanism
                 {
                     moveBottomTr.position = new Vector3(targetX, moveBottomTr.position.y, moveBottomTr.position.z);
                     if (isSupper)
-                        engine.sellItem(6,curPenzuiNum);
+                        engine.sellItem(Config.supperCreamPriceScale,curPenzuiNum);
                     else
                         engine.sellItem(1,curPenzuiNum);
                     creamState = CreamState.moveIn;
                     // The return target is scaled by screen size, e.g. -1.4 * 1.2 = -1.68.
-                    targetX = (-1.4f) * screenScale;
+                    targetX = bottomOriX * screenScale;
                     // Reset so the next batch's first finished animation can trigger a move again.
                     aniFinishNum = 0;
                     for (int i = 0; i < iceCreamAniLst.Count; i++)

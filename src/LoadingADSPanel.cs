@@ -39,9 +39,9 @@ public class LoadingADSPanel : MonoBehaviour
     private void LoopTimeText()
     {
         timeText.text   = cacularTime.ToString();
-        if (PlatformHelper.getInst().jhIsReady(2)) {
+        if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo)) {
             GameMgr.getInst().mLogicScheduler.UnSchedule("LoopTimeText");
-            PlatformHelper.getInst().jhShow(2, () =>
+            PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, () =>
             {
                 if (_callback != null) {
                     _callback();

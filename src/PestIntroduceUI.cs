@@ -24,7 +24,7 @@ public class PestIntroduceUI : MonoBehaviour
     private Image leveluoTex;
     private Image bar;
 
-    private Sprite[] icons = new Sprite[12];
+    private Sprite[] icons = new Sprite[maxPestid];
 
     private int thisId = 0;
 

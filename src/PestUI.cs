@@ -352,22 +352,22 @@ public class PestUI : MonoBehaviour
                 tr.localPosition = new Vector2(maxX, minY);
                 break;
             case 7:
-                tr.localPosition = new Vector2(-maxX, -150);
+                tr.localPosition = new Vector2(-maxX, -minY);
                 break;
             case 8:
-                tr.localPosition = new Vector2(0, -150);
+                tr.localPosition = new Vector2(0, -minY);
                 break;
             case 9:
-                tr.localPosition = new Vector2(maxX, -150);
+                tr.localPosition = new Vector2(maxX, -minY);
                 break;
             case 10:
-                tr.localPosition = new Vector2(-maxX, -450);
+                tr.localPosition = new Vector2(-maxX, -maxY);
                 break;
             case 11:
-                tr.localPosition = new Vector2(0, -450);
+                tr.localPosition = new Vector2(0, -maxY);
                 break;
             case 12:
-                tr.localPosition = new Vector2(maxX, -450);
+                tr.localPosition = new Vector2(maxX, -maxY);
                 break;
         }
     }

@@ -280,7 +280,7 @@ public class ShopItem : MonoBehaviour
                     //免费领取礼包
                     PlatformHelper.getInst().GADesignEvent("ShopFreeBouns_Click");
                     // Free bonus: the reward runs only in the ad-completion callback.
-                    PlatformHelper.getInst().jhShow(2, delegate ()
+                    PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
                     {
                         PlatformHelper.getInst().GADesignEvent("ShopFreeBouns_Ads", 2);
 
@@ -328,7 +328,7 @@ public class ShopItem : MonoBehaviour
                 case 1:
                     //观看视频得免费钻石
                     PlatformHelper.getInst().GADesignEvent("ShopFreeDiamond_Click");
-                    PlatformHelper.getInst().jhShow(2, delegate ()
+                    PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
                     {
                         PlatformHelper.getInst().GADesignEvent("ShopFreeDiamond_Ads", 2);
 

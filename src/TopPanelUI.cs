@@ -158,9 +158,9 @@ public class TopPanelUI : MonoBehaviour
     public void UpgradeByADSButtonListener()
     {
         PlatformHelper.getInst().GADesignEvent("FreeExp_AdsBtnClick");
-        if (PlatformHelper.getInst().jhIsReady(2))
+        if (PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
         {
-            PlatformHelper.getInst().jhShow(2, delegate ()
+            PlatformHelper.getInst().jhShow(eAdsType.RewardVideo, delegate ()
             {
                 UpgradeByCost();
                 PlatformHelper.getInst().GADesignEvent("FreeExp_AdsShowed",2);

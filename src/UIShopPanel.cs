@@ -187,8 +187,8 @@ public class UIShopPanel : MonoBehaviour
     /// </summary>
     private void LoopADS()
     {
-        BonusItemList[0].UpdateADSButtonState(PlatformHelper.getInst().jhIsReady(2));
-        DiamondItemList[1].UpdateADSButtonState(PlatformHelper.getInst().jhIsReady(2));
+        BonusItemList[0].UpdateADSButtonState(PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo));
+        DiamondItemList[1].UpdateADSButtonState(PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo));
 
         GameMgr.getInst().mLogicScheduler.Schedule(this.LoopADS, 1, "LoopADS");
     }

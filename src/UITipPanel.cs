@@ -256,7 +256,7 @@ public class UITipPanel : MonoBehaviour
     /// </summary>
     private void LoopADSVedio()
     {
-        if(PlatformHelper.getInst().jhIsReady(2))
+        if(PlatformHelper.getInst().jhIsReady(eAdsType.RewardVideo))
         {
             adsButton.image.material = null;
             adsButtonText.text = GameDataMgr.getInst().getLanguageTxt(131);
