@@ -1,4 +1,4 @@
-// Issue 6: production lines make ice cream and earn gold (material machine, grinder, ice-cream machine,
+// Production lines make ice cream and earn gold (material machine, grinder, ice-cream machine,
 // sale), on the example's contact model (example/Contacts.cs).
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Issue 11: collectible pests (engineers): spawning on the lines, tapping to collect, the pest screen, offline fragments.
+// Collectible pests (engineers): spawning on the lines, tapping to collect, the pest screen, offline fragments.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Issue 12: subscription and ad removal, settings and privacy, the new-player guide, the rating prompt.
+// Subscription and ad removal, settings and privacy, the new-player guide, the rating prompt.
 using System.Linq;
 using SimpleADS;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 13: scrolling the factory by dragging and speeding the belts by swiping (ScrollMove, BeltScroll), DropCameraScroll.
+// Scrolling the factory by dragging and speeding the belts by swiping (ScrollMove, BeltScroll), DropCameraScroll.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;

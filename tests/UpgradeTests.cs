@@ -1,4 +1,4 @@
-// Issue 8: upgrading lines (gold, ad, diamonds, rebirth), unlocking lines and levelling up, through the buttons.
+// Upgrading lines (gold, ad, diamonds, rebirth), unlocking lines and levelling up, through the buttons.
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
